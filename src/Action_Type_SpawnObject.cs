@@ -1,6 +1,13 @@
 using System;
 using UnityEngine;
 
+[Serializable]
+public enum objectSpawnType
+{
+    newObject,
+    cacheObject
+}
+
 /// <summary>
 /// Spawns debris on detonation, either as new instances or from the controller's object cache, and
 /// pushes it outward.

@@ -119,8 +119,9 @@ public class Explosion_Controller : MonoBehaviour {
 			int orI = 0;
 			// Pool slots are split into equal runs per registry prefab, in order; with 20 objects
 			// and 4 prefabs each run is 20/4 = 5, so slots 0-4 use prefab 0 and slots 15-19 use
-			// prefab 3. The division is on ints before Ceil.
-			orI = (int)Mathf.Floor(oc / Mathf.Ceil((float)(maxObjects / (objectsRegistry).Length)));
+			// prefab 3. The division is in floating point before Ceil, so 20 slots over 3 prefabs
+			// give runs of 7 and the index stays inside the registry.
+			orI = (int)Mathf.Floor(oc / Mathf.Ceil((float)maxObjects / (objectsRegistry).Length));
 			Transform objectObject = (Transform)Instantiate(objectsRegistry[orI], instCoords, transform.rotation);
 			objectObject.transform.parent = miscparentobj.transform;
 			objObjects[oc] = objectObject;

@@ -2,6 +2,16 @@ using UnityEngine;
 using System.Collections;
 using System;
 
+[Serializable]
+public enum LoadingType
+{
+    semi_automatic,
+    full_automatic,
+    belt_fed,
+    repeating,
+    revolver
+}
+
 /// <summary>
 /// Weapon state machine driven each frame by Update. Other scripts set isFiring, isReloading,
 /// triggerIsPulled and call DropMagazine, AttachMagazine and CycleBolt; this class turns those

@@ -1,5 +1,13 @@
 using UnityEngine;
 
+[System.Serializable]
+public enum gunsightPosition
+{
+    @base,
+    rear,
+    forward
+}
+
 /// <summary>
 /// Places the aiming reticle in front of the camera each frame, shown only while the gun is
 /// targeting or firing and hidden when looking through the sight.

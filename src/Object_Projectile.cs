@@ -2,6 +2,31 @@ using System;
 using UnityEngine;
 
 [Serializable]
+public enum AmmunitionType
+{
+	custom,
+	_22lr,
+	_38special,
+	_45acp,
+	_9x19,
+	_357magnum,
+	_762x39,
+	_223remington,
+	_545x39,
+	_556x45,
+	_762x51
+}
+
+[Serializable]
+public enum TracerType
+{
+	none,
+	bright_tracer,
+	subdued_tracer,
+	dim_tracer
+}
+
+[Serializable]
 public class Object_Projectile : MonoBehaviour
 {
 	public AmmunitionType usingAmmunitionType;

@@ -2,6 +2,14 @@ using System;
 using UnityEngine;
 
 [Serializable]
+public enum SoundActionType
+{
+	near,
+	bullet,
+	collision
+}
+
+[Serializable]
 public class sfx_Object_Sound : MonoBehaviour
 {
 	public SoundActionType currentSoundActionType;
