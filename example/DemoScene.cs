@@ -7,6 +7,7 @@ using UnityEngine;
 
 public class DemoScene
 {
+    const int GroundLayer = 8;
     public Explosion_Controller controller;
     public DemoPlayerController player;
     public Camera farCamera;
@@ -101,7 +102,7 @@ public class DemoScene
         scene.terrain = land.AddComponent<Terrain>();
         land.AddComponent<TerrainHack>();
         land.AddComponent<demo_TerrainHack>();
-        Solid("Ground", new Vector3(0, -0.5f, 0), new Vector3(4000, 1, 4000));
+        Solid("Ground", new Vector3(0, -0.5f, 0), new Vector3(4000, 1, 4000)).layer = GroundLayer;
         return scene;
     }
 
@@ -137,7 +138,7 @@ public class DemoScene
         string[] names = { "Shrapnel Barrel", "Smoke Barrel", "Debris Barrel", "Cached Debris Barrel", "Force Barrel", "Complete Barrel" };
         for (int i = 0; i < names.Length; i++)
         {
-            GameObject barrel = Solid(set.transform, names[i], new Vector3(40, 3, -0.85f - 6 * i), new Vector3(2, 6, 2));
+            GameObject barrel = Solid(set.transform, names[i], Ahead(41, 6 * i, 3), new Vector3(2, 6, 2));
             barrel.AddComponent<Detonation_Type_Projectile>().detonationChance = 1;
             Explosion_Object blast = Explosive(barrel, 12, i >= 4 ? 6000 : 200, "explosion_default");
             if (i == 0 || i == 5) Shrapnel(barrel);
@@ -148,7 +149,7 @@ public class DemoScene
             {
                 barrel.AddComponent<Light>().enabled = false;
                 blast.lightOnTime = 0.3f;
-                Body(Solid(set.transform, "Crate", new Vector3(42, 0.5f, -0.85f - 6 * i), Vector3.one), Vector3.one, 5);
+                Body(Solid(set.transform, "Crate", Ahead(44, 6 * i, 0.5f), Vector3.one), Vector3.one, 5);
             }
         }
         return set.transform;
@@ -175,15 +176,17 @@ public class DemoScene
     static Transform GunRange()
     {
         GameObject set = Prefab("GunRange");
-        foreach (float x in new[] { 30f, 60, 100 })
+        for (int i = 0; i < 3; i++)
         {
-            Solid(set.transform, "Range Target", new Vector3(x, 4.5f, -0.85f - x / 10), new Vector3(0.5f, 4, 4)).AddComponent<Detonation_Type_Projectile>().detonationChance = 0;
+            Solid(set.transform, "Range Target", Ahead(30 + 35 * i, 6 * i, 4.5f), new Vector3(0.5f, 4, 4)).AddComponent<Detonation_Type_Projectile>().detonationChance = 0;
         }
         GameObject timed = Charge(set, "Timed Charge", new Vector3(40, 0.5f, 15));
         timed.AddComponent<Detonation_Type_Timer>().timerDelay = 10;
         GameObject mine = Charge(set, "Proximity Mine", new Vector3(0, 0.25f, 10));
         Detonation_Type_Proximity proximity = mine.AddComponent<Detonation_Type_Proximity>();
+        // Looks all around, and not at the ground's layer.
         proximity.detectDegrees = 360;
+        proximity.detectLayers = ~(1 << GroundLayer);
         GameObject heated = Charge(set, "Heated Charge", new Vector3(40, 0.5f, 20));
         heated.AddComponent<Detonation_Type_Heat>().heatRate = 40;
         GameObject dropped = Charge(set, "Dropped Charge", new Vector3(40, 30, 25));
@@ -194,11 +197,18 @@ public class DemoScene
         Detonation_Type_Arming arming = armed.AddComponent<Detonation_Type_Arming>();
         arming.armByDelay = 5;
         arming.detonateWhenArmed = true;
-        GameObject crate = Solid(set.transform, "Falling Crate", new Vector3(20, 12, 8), Vector3.one);
+        GameObject crate = Solid(set.transform, "Falling Crate", new Vector3(-4, 12, 5), Vector3.one);
         Body(crate, Vector3.one, 5);
         Sound(crate, SoundActionType.collision, "thud");
         Sound(Solid(set.transform, "Radio", new Vector3(-14, 1, 4), Vector3.one), SoundActionType.near, "radio").minimumDistance = 15;
         return set.transform;
+    }
+
+    // A point out from the aim point over the character, turned right by the given degrees: the
+    // centre ray passes through it when the camera is turned that far.
+    static Vector3 Ahead(float distance, float degrees, float height)
+    {
+        return new Vector3(0, height, -0.85f) + Quaternion.AngleAxis(90 + degrees, Vector3.up) * Vector3.forward * distance;
     }
 
     static Object_Gun Gun(Transform prop)
@@ -234,7 +244,9 @@ public class DemoScene
         Transform ball = Projectile("bullet_762", AmmunitionType._762x39, TracerType.none);
         Transform tracer = Projectile("tracer_762", AmmunitionType._762x39, TracerType.bright_tracer);
         Transform fast = Projectile("bullet_545", AmmunitionType._545x39, TracerType.dim_tracer);
-        Sound(fast.gameObject, SoundActionType.bullet, "flyby").minimumSpeed = 500;
+        sfx_Object_Sound flyby = Sound(fast.gameObject, SoundActionType.bullet, "flyby");
+        flyby.minimumSpeed = 500;
+        flyby.maxSoundRange = 100;
         gun.magazineLoading = new[]
         {
             Magazine("7.62 ball", i => ball),
