@@ -94,6 +94,8 @@ public class DemoScene
             if (f.FieldType == typeof(Texture2D)) f.SetValue(ui, Tex(f.Name));
         }
         ui.demoGUI = new GUISkin();
+        // Q toggles the target before easing toward it, so the first press goes to slow motion.
+        ui.timeTgt = 1.1f;
         ui.gunObject = scene.gun.transform;
         ui.farCameraObject = far.transform;
         ui.spawnObjects = new[] { null, Tutorial1(), Tutorial2(), Tutorial3(), Tutorial4(), GunRange() };

@@ -125,7 +125,8 @@ namespace UnityEngine
         public int layer;
         // Set by the host on a prefab's root: assets are not in the scene, run nothing and are
         // neither found nor hit.
-        public bool isAsset;
+        public bool isAsset { get { return asset; } set { asset = value; Engine.version++; } }
+        bool asset;
         internal readonly List<Component> components = new List<Component>();
         readonly Transform ownTransform;
 
@@ -148,6 +149,7 @@ namespace UnityEngine
             c.order = Engine.nextOrder++;
             components.Add(c);
             Engine.components.Add(c);
+            Engine.version++;
             return c;
         }
 
@@ -298,6 +300,7 @@ namespace UnityEngine
         internal void SetParent(Transform value, bool keepWorld)
         {
             if (value == parentTransform) return;
+            Engine.version++;
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;
             if (parentTransform != null) parentTransform.children.Remove(this);
@@ -311,7 +314,19 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
+        public Vector3 lossyScale { get { Vector3 p, s; Quaternion r; World(out p, out r, out s); return s; } }
+
+        // The world pose, walking up the parents once.
+        void World(out Vector3 pos, out Quaternion rot, out Vector3 scale)
+        {
+            if (parentTransform == null) { pos = localPos; rot = localRot; scale = localScl; return; }
+            Vector3 pp, ps;
+            Quaternion pr;
+            parentTransform.World(out pp, out pr, out ps);
+            pos = pp + pr * Vector3.Scale(ps, localPos);
+            rot = pr * localRot;
+            scale = Vector3.Scale(ps, localScl);
+        }
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
@@ -319,12 +334,12 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
+            get { Vector3 p, s; Quaternion r; World(out p, out r, out s); return p; }
             set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
         public Quaternion rotation
         {
-            get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            get { Vector3 p, s; Quaternion r; World(out p, out r, out s); return r; }
             set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
@@ -334,10 +349,19 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 wp, ws;
+            Quaternion wr;
+            World(out wp, out wr, out ws);
+            return wp + wr * Vector3.Scale(ws, p);
+        }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
+            Vector3 wp, s;
+            Quaternion wr;
+            World(out wp, out wr, out s);
+            Vector3 l = Quaternion.Inverse(wr) * (p - wp);
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
 
@@ -432,6 +456,7 @@ namespace UnityEngine
         /// <summary>Clears the whole world, so the next scene starts from nothing.</summary>
         public static void Reset()
         {
+            version++;
             objects.Clear(); components.Clear(); coroutines.Clear(); pendingDestroys.Clear(); log.Clear();
             Input.held.Clear(); Input.lastHeld.Clear(); Input.axes.Clear(); Input.mousePosition = Vector3.zero;
             Physics.ignored.Clear();
@@ -504,6 +529,7 @@ namespace UnityEngine
         static void Remove(Object o, bool logIt)
         {
             if (o.destroyed) return;
+            version++;
             Component comp = o as Component;
             if (comp != null)
             {
@@ -522,7 +548,16 @@ namespace UnityEngine
             objects.Remove(go);
         }
 
-        internal static IEnumerable<Component> InScene() { return components.Where(c => !c.destroyed && c.gameObject.inScene); }
+        // The scene's components, kept until the world changes.
+        internal static int version;
+        static int cachedVersion = -1;
+        static List<Component> scene;
+        internal static List<Component> InScene()
+        {
+            if (cachedVersion != version) scene = components.Where(c => !c.destroyed && c.gameObject.inScene).ToList();
+            cachedVersion = version;
+            return scene;
+        }
         static List<MonoBehaviour> Behaviours() { return InScene().OfType<MonoBehaviour>().ToList(); }
 
         internal static void Step(Coroutine c)

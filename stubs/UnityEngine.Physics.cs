@@ -58,7 +58,7 @@ namespace UnityEngine
         [NonSerialized] internal bool sleeping;
         [NonSerialized] internal List<Collider> contacts = new List<Collider>();
 
-        // A force acts over the next physics step: velocity += force / mass * dt.
+        // A force acts over the next physics step: velocity += force / mass * 0.02 (one fixed step).
         public void AddForce(Vector3 f) { force = force + f; sleeping = false; }
         public void AddRelativeForce(Vector3 f) { AddForce(transform.rotation * f); }
         public void AddTorque(Vector3 t) { torque = torque + t; sleeping = false; }
@@ -149,28 +149,32 @@ namespace UnityEngine
             }).ToArray();
         }
 
-        static bool Overlap(Collider a, Collider b, float margin)
+        struct Box
         {
-            Vector3 amin, amax, bmin, bmax;
-            a.GetBounds(out amin, out amax);
-            b.GetBounds(out bmin, out bmax);
-            return amin.x < bmax.x + margin && amax.x > bmin.x - margin && amin.y < bmax.y + margin && amax.y > bmin.y - margin
-                && amin.z < bmax.z + margin && amax.z > bmin.z - margin;
+            public Collider collider;
+            public Vector3 min, max;
+            public Box(Collider c) { collider = c; c.GetBounds(out min, out max); }
+            public bool Overlaps(Box o, float margin)
+            {
+                return min.x < o.max.x + margin && max.x > o.min.x - margin && min.y < o.max.y + margin && max.y > o.min.y - margin
+                    && min.z < o.max.z + margin && max.z > o.min.z - margin;
+            }
         }
 
         // One step: forces and gravity change the velocity, the body moves by it; a body whose
         // collider starts to overlap another solid collider stops where it was, and both objects
-        // get OnCollisionEnter.
+        // get OnCollisionEnter. A body stopped again by what it already touches goes to sleep.
         internal static void Simulate(float dt)
         {
-            List<Collider> solids = Colliders().Where(c => !c.isTrigger).ToList();
+            List<Box> solids = Colliders().Where(c => !c.isTrigger).Select(c => new Box(c)).ToList();
             foreach (Rigidbody rb in Engine.InScene().OfType<Rigidbody>().ToList())
             {
                 Vector3 f = rb.force, tq = rb.torque;
                 rb.force = rb.torque = Vector3.zero;
-                if (rb.isKinematic || rb.destroyed || (rb.sleeping && f == Vector3.zero)) continue;
-                rb.velocity = rb.velocity + f * (dt / rb.mass) + (rb.useGravity ? gravity * dt : Vector3.zero);
-                rb.angularVelocity = rb.angularVelocity + tq * (dt / rb.mass);
+                if (rb.isKinematic || rb.destroyed || (rb.sleeping && f == Vector3.zero && tq == Vector3.zero)) continue;
+                // A force acts over one fixed physics step, whatever the time scale.
+                rb.velocity = rb.velocity + f * (Engine.frameLength / rb.mass) + (rb.useGravity ? gravity * dt : Vector3.zero);
+                rb.angularVelocity = rb.angularVelocity + tq * (Engine.frameLength / rb.mass);
                 if (rb.angularVelocity != Vector3.zero)
                 {
                     rb.transform.rotation = Quaternion.AngleAxis(rb.angularVelocity.magnitude * dt * Mathf.Rad2Deg, rb.angularVelocity) * rb.transform.rotation;
@@ -178,19 +182,26 @@ namespace UnityEngine
                 if (rb.velocity == Vector3.zero) continue;
                 Collider own = rb.collider;
                 Vector3 from = rb.transform.position;
-                List<Collider> others = own == null || own.isTrigger || !own.enabled ? new List<Collider>()
-                    : solids.Where(c => c.gameObject != rb.gameObject && !Ignored(c.gameObject.layer, rb.gameObject.layer)).ToList();
-                List<Collider> before = others.Where(c => Overlap(own, c, 0)).ToList();
+                if (own == null || own.isTrigger || !own.enabled)
+                {
+                    rb.transform.position = from + rb.velocity * dt;
+                    continue;
+                }
+                List<Box> others = solids.Where(b => b.collider.gameObject != rb.gameObject && !Ignored(b.collider.gameObject.layer, rb.gameObject.layer)).ToList();
+                Box start = new Box(own);
+                List<Collider> before = others.Where(b => start.Overlaps(b, 0)).Select(b => b.collider).ToList();
                 rb.transform.position = from + rb.velocity * dt;
-                List<Collider> hit = others.Where(c => !before.Contains(c) && Overlap(own, c, 0)).ToList();
+                Box end = new Box(own);
+                List<Collider> hit = others.Where(b => !before.Contains(b.collider) && end.Overlaps(b, 0)).Select(b => b.collider).ToList();
                 if (hit.Count == 0)
                 {
-                    rb.contacts.RemoveAll(c => !Overlap(own, c, 0.1f));
+                    rb.contacts.RemoveAll(c => !others.Any(b => b.collider == c && end.Overlaps(b, 0.1f)));
                     continue;
                 }
                 rb.transform.position = from;
                 Vector3 moving = rb.velocity;
                 rb.velocity = Vector3.zero;
+                if (hit.All(rb.contacts.Contains)) rb.sleeping = true;
                 foreach (Collider c in hit)
                 {
                     if (rb.contacts.Contains(c)) continue;
