@@ -17,7 +17,7 @@ public abstract class SceneTest
         scene = DemoScene.Build();
         gun = scene.gun;
         controller = scene.controller;
-        Engine.Frame();
+        Engine.Run(0.1f);
     }
 
     protected Transform Spawn(int section)
