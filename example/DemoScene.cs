@@ -151,7 +151,10 @@ public class DemoScene
             {
                 barrel.AddComponent<Light>().enabled = false;
                 blast.lightOnTime = 0.3f;
-                Body(Solid(set.transform, "Crate", Ahead(44, 6 * i, 0.5f), Vector3.one), Vector3.one, 5);
+                // A blast pushes a body once for each child it has.
+                GameObject crate = Solid(set.transform, "Crate", Ahead(44, 6 * i, 0.5f), Vector3.one);
+                Body(crate, Vector3.one, 5);
+                Child(crate.transform, "planks", Vector3.zero);
             }
         }
         return set.transform;

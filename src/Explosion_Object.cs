@@ -73,6 +73,7 @@ public class Explosion_Object : MonoBehaviour
 	public virtual void Update()
 	{
 		bool r = true;
+		bool misfired = false;
 		// Keeps the misfire roll a valid probability; 0.25 means about one request in four fails
 		// this frame.
 		misfireChance = Mathf.Clamp(misfireChance, 0, 1.0f);
@@ -101,6 +102,10 @@ public class Explosion_Object : MonoBehaviour
 				{
 					detonate = RunArmingCheck();
 				}
+				else
+				{
+					misfired = true;
+				}
 			}
 			else
 			{
@@ -108,8 +113,8 @@ public class Explosion_Object : MonoBehaviour
 			}
 		}
 		// A detonation that is still waiting on its fuse leaves hasDetonated false, so this can
-		// start another Detonate coroutine on each frame of the wait.
-		if (detonate && hasDetonated == false)
+		// start another Detonate coroutine on each frame of the wait. A misfire starts none.
+		if (detonate && hasDetonated == false && !misfired)
 		{
 			StartCoroutine(Detonate());
 		}
