@@ -49,7 +49,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
         public void SetColor(string propertyName, Color color) { values[propertyName] = color; }
         public float GetFloat(string propertyName) { object v; return values.TryGetValue(propertyName, out v) ? (float)v : 0; }
-        public Color GetColor(string propertyName) { object v; return values.TryGetValue(propertyName, out v) ? (Color)v : new Color(0, 0, 0, 0); }
     }
 
     public class Renderer : Component

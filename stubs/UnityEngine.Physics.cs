@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         public Vector3 relativeVelocity;
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit
@@ -44,7 +43,6 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.rigidbody : null; } }
     }
 
     public class Rigidbody : Component
