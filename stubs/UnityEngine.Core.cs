@@ -498,7 +498,7 @@ namespace UnityEngine
                 }
             }
             Physics.Simulate(Time.deltaTime);
-            foreach (MonoBehaviour b in Behaviours()) { if (b.started && b.enabled && !b.destroyed) Call(b, "Update"); }
+            CallAll("Update");
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.owner.destroyed || c.owner.gameObject.destroyed) { coroutines.Remove(c); continue; }
@@ -509,10 +509,10 @@ namespace UnityEngine
                 c.resumeFrame = frameCount + 1;
             }
             foreach (Component a in InScene().Where(x => x is Animation).ToList()) ((Animation)a).Advance(Time.deltaTime);
-            foreach (MonoBehaviour b in Behaviours()) { if (b.started && b.enabled && !b.destroyed) Call(b, "LateUpdate"); }
+            CallAll("LateUpdate");
             GUI.drawn.Clear();
             GUI.color = Color.white;
-            foreach (MonoBehaviour b in Behaviours()) { if (b.started && b.enabled && !b.destroyed) Call(b, "OnGUI"); }
+            CallAll("OnGUI");
             GUI.lastFrame = new List<GUI.Element>(GUI.drawn);
             foreach (KeyValuePair<Object, double> d in pendingDestroys.ToList())
             {
@@ -522,6 +522,12 @@ namespace UnityEngine
             }
             Input.lastHeld = new HashSet<string>(Input.held);
             realTime += frameLength;
+        }
+
+        // Runs a message on every started, enabled behaviour still there, in creation order.
+        static void CallAll(string method)
+        {
+            foreach (MonoBehaviour b in Behaviours()) { if (b.started && b.enabled && !b.destroyed) Call(b, method); }
         }
 
         static void Remove(Object o, bool logIt)
