@@ -123,6 +123,7 @@ public class Explosion_Controller : MonoBehaviour {
 			// give runs of 7 and the index stays inside the registry.
 			orI = (int)Mathf.Floor(oc / Mathf.Ceil((float)maxObjects / (objectsRegistry).Length));
 			Transform objectObject = (Transform)Instantiate(objectsRegistry[orI], instCoords, transform.rotation);
+			objectObject.name = objectsRegistry[orI].name;
 			objectObject.transform.parent = miscparentobj.transform;
 			objObjects[oc] = objectObject;
 		}
@@ -194,8 +195,6 @@ public class Explosion_Controller : MonoBehaviour {
 
 			//Increase the number of particles in the system
 			effectObjects[orI].particleSystem.Emit(addRate);
-			// Waits a frame so the emitted particles are there when they are read back.
-			yield return null;
 
 			int particleCount = effectObjects[orI].particleSystem.particleCount;
 			particles = new ParticleSystem.Particle[particleCount];

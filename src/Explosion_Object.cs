@@ -358,7 +358,7 @@ public class Explosion_Object : MonoBehaviour
 			{
 				snd3drange = customSoundRange;
 			}
-			StartCoroutine(explosionControl.AddSound(true, cameraShake, transform.position, new Vector3(1, 1, 0), sndFile, snd3drange));
+			explosionControl.StartCoroutine(explosionControl.AddSound(true, cameraShake, transform.position, new Vector3(1, 1, 0), sndFile, snd3drange));
 			hasSounded = true;
 			waitingForSound = false;
 			playSound = false;

@@ -28,7 +28,7 @@ public class ActionTests : SceneTest
         ParticleSystem.Particle[] sparks = new ParticleSystem.Particle[system.particleCount];
         system.GetParticles(sparks);
         Assert.Equal(hits, sparks.Length);
-        Assert.Contains(sparks, p => Vector3.Distance(p.position, blast.transform.position + Vector3.up * 2) <= 12.2f);
+        Assert.All(sparks, p => Assert.InRange(Vector3.Distance(p.position, blast.transform.position + Vector3.up * 2), 0, 12.2f));
     }
 
     [Fact]
@@ -84,7 +84,7 @@ public class ActionTests : SceneTest
         blast.detonate = true;
         Engine.Frame();
         Assert.Equal(controller.maxObjects, Logged("Instantiate debris_cached(Clone)"));
-        Transform[] near = Effects("debris_cached(Clone)").Where(d => Vector3.Distance(d.position, blast.transform.position) < 5).ToArray();
+        Transform[] near = Effects("debris_cached").Where(d => Vector3.Distance(d.position, blast.transform.position) < 5).ToArray();
         Assert.InRange(near.Length, 2, 5);
     }
 }

@@ -35,7 +35,7 @@ public class ControllerTests : SceneTest
         controller.maxObjects = 20;
         controller.Start();
         string[] pooled = GameObject.Find("_ExplMiscEffects").transform.Cast<Transform>().Select(t => t.name).ToArray();
-        Assert.Equal(new[] { 7, 7, 6 }, new[] { "crate", "plank", "brick" }.Select(n => pooled.Count(p => p == n + "(Clone)")));
+        Assert.Equal(new[] { 7, 7, 6 }, new[] { "crate", "plank", "brick" }.Select(n => pooled.Count(p => p == n)));
     }
 
     [Fact]
@@ -48,15 +48,21 @@ public class ControllerTests : SceneTest
     }
 
     [Fact]
-    public void AddObject_HandsOutCachedObjectsByNameAndSlotZeroUnmovedForAnUnknownName()
+    public void AddObject_HandsOutAPooledInstanceOfTheNamedPrefabAndSlotZeroUnmovedForAnUnknownName()
     {
+        controller.objectsRegistry = new[] { "crate", "plank" }.Select(n => new GameObject(n) { isAsset = true }.transform).ToArray();
+        controller.maxObjects = 6;
+        controller.Start();
         Transform first = controller.AddObject("nothing", new Vector3(5, 5, 5), Vector3.up);
+        Assert.Equal("crate", first.name);
         Assert.NotEqual(new Vector3(5, 5, 5), first.position);
-        Transform cached = controller.AddObject("debris_cached", new Vector3(5, 5, 5), Vector3.up);
-        Assert.Same(first, cached);
-        Assert.Equal(new Vector3(5, 5, 5), cached.position);
-        Transform next = controller.AddObject("debris_cached", new Vector3(6, 6, 6), Vector3.up);
-        Assert.NotSame(cached, next);
+        foreach (string name in new[] { "plank", "crate", "plank" })
+        {
+            Transform handed = controller.AddObject(name, new Vector3(6, 6, 6), Vector3.up);
+            Assert.Equal(name, handed.name);
+            Assert.Equal("_ExplMiscEffects", handed.parent.name);
+            Assert.Equal(new Vector3(6, 6, 6), handed.position);
+        }
     }
 
     [Fact]
@@ -65,7 +71,6 @@ public class ControllerTests : SceneTest
         Color tint = new Color(1, 0, 0, 1);
         controller.StartCoroutine(controller.AddEffect("smoke_puff", new Vector3(1, 2, 3), new Vector3(0, 4, 0), 1, 5, 1, 0, tint, 2, 3, 0));
         controller.StartCoroutine(controller.AddEffect("no_such_effect", Vector3.zero, Vector3.zero, 1, 5, 1, 0, tint, 2, 3, 0));
-        Engine.Run(0.06f);
         ParticleSystem.Particle[] all = Particles("smoke_puff");
         Assert.Equal(5, all.Length);
         Assert.All(all, p =>
@@ -73,8 +78,8 @@ public class ControllerTests : SceneTest
             Assert.Equal(4, p.velocity.y);
             Assert.Equal(tint, p.color);
             Assert.Equal(2, p.size);
-            Assert.InRange(p.lifetime, 2.9f, 3);
-            Assert.InRange(p.position.y, 2, 2.2f);
+            Assert.Equal(3, p.lifetime);
+            Assert.Equal(new Vector3(1, 2, 3), p.position);
         });
         Assert.Equal(1, Logged("Emit"));
     }

@@ -35,6 +35,19 @@ public class ExplosionTests : SceneTest
     }
 
     [Fact]
+    public void FarExplosion_IsHeardAfterItsDelayThoughTheChargeIsGone()
+    {
+        Explosion_Object blast = TimedCharge();
+        blast.transform.position = controller.audioListenerObject.position + new Vector3(600, 0, 0);
+        blast.detonate = true;
+        Engine.Run(0.6f);
+        Assert.Equal(1, Logged("Destroy Timed Charge"));
+        Assert.Equal(0, Logged("Sound explosion_default"));
+        Engine.Run(0.2f);
+        Assert.Equal(1, Logged("Sound explosion_default"));
+    }
+
+    [Fact]
     public void Force_FallsOffLinearlyIntoNearbyExplosives()
     {
         Transform set = Spawn(4);
