@@ -226,6 +226,7 @@ public class demo_UI : MonoBehaviour
 			currDemoSection = demoSection;
 			SetScene(currDemoSection);
 			isFadeIn = true;
+			buttonsActive = false;
 		}
 		if (isFadeIn)
 		{
@@ -321,12 +322,13 @@ public class demo_UI : MonoBehaviour
 			((demo_characterAnimation)camControl.cameraTarget.gameObject.GetComponent(typeof(demo_characterAnimation))).isIntro = false;
 			camControl.cameraTarget.eulerAngles = new Vector3(camControl.cameraTarget.eulerAngles.x, 90f, camControl.cameraTarget.eulerAngles.z);
 		}
-		// Section 1 starts with an empty gun and no chambered round, so the tutorial begins at the
-		// reload step. All step flags are cleared as well.
+		// Section 1 starts with an empty gun of the first magazine type and no chambered round, so
+		// the tutorial begins at the reload step. All step flags are cleared as well.
 		if (sceneNum == 1)
 		{
 			gunComponent.ammoIsChambered = false;
 			gunComponent.magazineRounds = 0;
+			gunComponent.currentMagazine = 0;
 			gunComponent.currentFiringMode = 0;
 			demo1flag1 = false;
 			demo1flag2 = false;

@@ -38,12 +38,33 @@ public class DemoTests : SceneTest
         Engine.Run(3);
         Assert.Equal(4, scene.ui.demoSection);
         Assert.True(Shows("TUTORIAL 4 - CHAIN REACTIONS"));
+        Engine.Click(270, 60);
+        while (scene.ui.isFadeOut) Engine.Frame();
+        Engine.Click(270, 60);
+        Engine.Run(3);
+        Assert.Equal(3, scene.ui.demoSection);
+        Assert.NotNull(GameObject.Find("Tutorial3(Clone)"));
+        Assert.Null(GameObject.Find("Tutorial2(Clone)"));
     }
 
     [Fact]
     public void Tutorial1_HintsFollowThePlayerFromReloadToNextTutorial()
     {
         Enter(1);
+        PlayTutorial1();
+    }
+
+    [Fact]
+    public void Tutorial1_SecondVisitAfterTutorial2StillAsksForAMagazineChange()
+    {
+        Enter(2);
+        Engine.Click(270, 60);
+        Engine.Run(3);
+        PlayTutorial1();
+    }
+
+    static void PlayTutorial1()
+    {
         Engine.Run(1);
         Assert.True(Shows("STEP 1 of 7"));
         Tap("r", 0.5f);
