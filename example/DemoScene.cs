@@ -32,7 +32,7 @@ public class DemoScene
         control.maxObjects = 6;
         control.explosionLabelObject = Label("hit_label", "bullet_hole");
         GameObject cartridge = Prefab("spent_case");
-        Body(cartridge, new Vector3(0.05f, 0.05f, 0.15f), 0.02f);
+        Body(cartridge, new Vector3(0.05f, 0.05f, 0.15f), 1);
         control.explosionCartridgeObject = cartridge.transform;
         control.defaultExplosionSound = new[] { Clip("explosion_default", 2) };
         GameObject sound = Prefab("sound_object");
@@ -82,7 +82,8 @@ public class DemoScene
         scene.player.cameraTarget = soldier.transform;
         scene.player.currentGunObject = scene.gun;
 
-        GameObject sight = Child(scene.gun.transform, "gunsight", new Vector3(0, 0.2f, 0));
+        // The rear mode sets the reticle's local x and y as its offset from the centre ray.
+        GameObject sight = Child(cam.transform, "gunsight", new Vector3(0, 0.2f, 0));
         sight.AddComponent<Renderer>().sharedMaterial = Mat("reticle");
         scene.gunsight = sight.AddComponent<Object_Gunsight>();
         scene.gunsight.gunObject = scene.gun.transform;
@@ -151,9 +152,15 @@ public class DemoScene
             {
                 barrel.AddComponent<Light>().enabled = false;
                 blast.lightOnTime = 0.3f;
-                // A blast pushes a body once for each child it has.
-                GameObject crate = Solid(set.transform, "Crate", Ahead(44, 6 * i, 0.5f), Vector3.one);
+                // Beside the barrel, in the shooter's sight. A blast pushes a body once for each
+                // child it has.
+                GameObject crate = Solid(set.transform, "Crate", Ahead(42, 6 * i + 4, 0.5f), Vector3.one);
                 Body(crate, Vector3.one, 5);
+                // A shot pushes the crate along its path; the bullet, left at its hit point until it
+                // goes, strikes it again as it moves off, so it leaves at a few units a second.
+                Detonation_Type_Projectile shot = crate.AddComponent<Detonation_Type_Projectile>();
+                shot.detonationChance = 0;
+                shot.addForce = 150;
                 Child(crate.transform, "planks", Vector3.zero);
             }
         }
@@ -231,6 +238,8 @@ public class DemoScene
         gun.reloadingSound = Clip("ak_reload", 0.8f);
         gun.barrelObject = Child(go.transform, "barrel", new Vector3(0, 0, 0.8f)).transform;
         gun.breachObject = Child(go.transform, "breach", new Vector3(0, 0.05f, 0.1f)).transform;
+        // Turned to the gun's right, so spent cases leave sideways.
+        gun.breachObject.localEulerAngles = new Vector3(0, 90, 0);
         gun.magazineObject = Child(go.transform, "magazine", new Vector3(0, -0.2f, 0.2f)).transform;
         gun.boltObject = Child(go.transform, "bolt", new Vector3(0, 0.08f, 0)).transform;
         gun.sightViewObject = Child(go.transform, "sight_view", new Vector3(0, 0.2f, -0.4f)).transform;

@@ -130,7 +130,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
+        public float pitch = 1, minDistance = 1, maxDistance = 500;
+        float level = 1;
+        // Kept within 0..1, as the engine keeps it.
+        public float volume { get { return level; } set { level = Mathf.Clamp01(value); } }
         public AudioClip clip;
         public bool loop, ignoreListenerVolume;
         public AudioRolloffMode rolloffMode;

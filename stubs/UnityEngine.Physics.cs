@@ -1,6 +1,6 @@
 // Stand-in for the physics of Unity's engine (UnityEngine: Physics, Rigidbody, Collider, BoxCollider,
 // Collision, RaycastHit). Not PhysX: axis-aligned boxes, bodies that fall and move by their velocity,
-// and collisions that stop the moving body and tell both objects.
+// and collisions that stop the moving body along the blocked axes and tell both objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,6 +75,7 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        const float friction = 0.6f;
         const int DefaultRaycastLayers = ~(1 << 2);
         internal static HashSet<int> ignored = new HashSet<int>();
 
@@ -159,9 +160,10 @@ namespace UnityEngine
             }
         }
 
-        // One step: forces and gravity change the velocity, the body moves by it; a body whose
-        // collider starts to overlap another solid collider stops where it was, and both objects
-        // get OnCollisionEnter. A body stopped again by what it already touches goes to sleep.
+        // One step: forces and gravity change the velocity, the body moves by it one axis at a
+        // time; an axis whose move starts an overlap with another solid collider stays put and
+        // loses its speed, and both objects get OnCollisionEnter for a newly touched collider. A
+        // body stopped from below slides against friction and sleeps once it is at rest.
         internal static void Simulate(float dt)
         {
             List<Box> solids = Colliders().Where(c => !c.isTrigger).Select(c => new Box(c)).ToList();
@@ -188,18 +190,33 @@ namespace UnityEngine
                 List<Box> others = solids.Where(b => b.collider.gameObject != rb.gameObject && !Ignored(b.collider.gameObject.layer, rb.gameObject.layer)).ToList();
                 Box start = new Box(own);
                 List<Collider> before = others.Where(b => start.Overlaps(b, 0)).Select(b => b.collider).ToList();
-                rb.transform.position = from + rb.velocity * dt;
-                Box end = new Box(own);
-                List<Collider> hit = others.Where(b => !before.Contains(b.collider) && end.Overlaps(b, 0)).Select(b => b.collider).ToList();
-                if (hit.Count == 0)
+                Vector3 v = rb.velocity, move = v * dt;
+                List<Collider> hit = new List<Collider>();
+                bool grounded = false;
+                foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
                 {
-                    rb.contacts.RemoveAll(c => !others.Any(b => b.collider == c && end.Overlaps(b, 0.1f)));
-                    continue;
+                    float along = Vector3.Dot(move, axis);
+                    if (along == 0) continue;
+                    Vector3 at = rb.transform.position;
+                    rb.transform.position = at + axis * along;
+                    Box moved = new Box(own);
+                    List<Collider> blocked = others.Where(b => !before.Contains(b.collider) && moved.Overlaps(b, 0)).Select(b => b.collider).ToList();
+                    if (blocked.Count == 0) continue;
+                    rb.transform.position = at;
+                    v = v - axis * Vector3.Dot(v, axis);
+                    if (axis == Vector3.up && along < 0) grounded = true;
+                    hit.AddRange(blocked.Except(hit));
                 }
-                rb.transform.position = from;
                 Vector3 moving = rb.velocity;
-                rb.velocity = Vector3.zero;
-                if (hit.All(rb.contacts.Contains)) rb.sleeping = true;
+                rb.velocity = v;
+                if (grounded)
+                {
+                    float slide = new Vector3(v.x, 0, v.z).magnitude, left = slide - friction * gravity.magnitude * dt;
+                    rb.velocity = left > 0 ? v * (left / slide) : Vector3.zero;
+                    if (left <= 0) rb.Sleep();
+                }
+                Box end = new Box(own);
+                rb.contacts.RemoveAll(c => !hit.Contains(c) && !others.Any(b => b.collider == c && end.Overlaps(b, 0.1f)));
                 foreach (Collider c in hit)
                 {
                     if (rb.contacts.Contains(c)) continue;

@@ -100,21 +100,32 @@ public class TriggerTests : SceneTest
     [Fact]
     public void ProjectileHitTrigger_SetsOffByChanceAndPushesTheBody()
     {
-        Transform set = Spawn(5);
-        Explosion_Object dropped = Part<Explosion_Object>(set, "Dropped Charge");
-        Detonation_Type_Projectile hits = dropped.gameObject.AddComponent<Detonation_Type_Projectile>();
-        hits.detonationChance = 0;
-        hits.addForce = 1000;
+        Enter(3);
+        Rigidbody crate = GameObject.Find("Crate").rigidbody;
+        Vector3 start = crate.transform.position, shot = start - gun.transform.position;
+        ChamberAndAim();
+        Engine.SetAxis("Mouse X", 28);
+        Engine.SetAxis("Mouse Y", -10);
         Engine.Frame();
-        hits.hitVector = Vector3.right;
-        hits.hit = true;
+        Engine.SetAxis("Mouse X", 0);
+        Engine.SetAxis("Mouse Y", 0);
+        Engine.Run(3);
+        Tap("Fire1", 0.05f);
+        Engine.Run(3);
+        Vector3 moved = crate.transform.position - start;
+        Assert.True(moved.magnitude > 1);
+        Assert.True(Vector3.Dot(new Vector3(moved.x, 0, moved.z).normalized, new Vector3(shot.x, 0, shot.z).normalized) > 0.95f);
+        Assert.Equal(start.y, crate.transform.position.y, 1);
+        Assert.Equal(Vector3.zero, crate.velocity);
+        Detonation_Type_Projectile barrel = GameObject.Find("Force Barrel").GetComponent<Detonation_Type_Projectile>();
+        barrel.detonationChance = 0;
+        barrel.hit = true;
         Engine.Run(0.1f);
-        Assert.False(dropped.hasDetonated);
-        Assert.True(dropped.rigidbody.velocity.x > 3);
-        hits.detonationChance = 1;
-        hits.hit = true;
+        Assert.False(barrel.GetComponent<Explosion_Object>().hasDetonated);
+        barrel.detonationChance = 1;
+        barrel.hit = true;
         Engine.Run(0.1f);
-        Assert.True(dropped.hasDetonated);
+        Assert.True(barrel.GetComponent<Explosion_Object>().hasDetonated);
     }
 
     [Fact]
