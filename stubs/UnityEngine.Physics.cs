@@ -212,8 +212,7 @@ namespace UnityEngine
                 if (grounded)
                 {
                     float slide = new Vector3(v.x, 0, v.z).magnitude, left = slide - friction * gravity.magnitude * dt;
-                    rb.velocity = left > 0 ? v * (left / slide) : Vector3.zero;
-                    if (left <= 0) rb.Sleep();
+                    if (left > 0) rb.velocity = v * (left / slide); else rb.Sleep();
                 }
                 Box end = new Box(own);
                 rb.contacts.RemoveAll(c => !hit.Contains(c) && !others.Any(b => b.collider == c && end.Overlaps(b, 0.1f)));
