@@ -95,8 +95,6 @@ public class DemoScene
             if (f.FieldType == typeof(Texture2D)) f.SetValue(ui, Tex(f.Name));
         }
         ui.demoGUI = new GUISkin();
-        // Q toggles the target before easing toward it, so the first press goes to slow motion.
-        ui.timeTgt = 1.1f;
         ui.gunObject = scene.gun.transform;
         ui.farCameraObject = far.transform;
         ui.spawnObjects = new[] { null, Tutorial1(), Tutorial2(), Tutorial3(), Tutorial4(), GunRange() };
@@ -152,8 +150,7 @@ public class DemoScene
             {
                 barrel.AddComponent<Light>().enabled = false;
                 blast.lightOnTime = 0.3f;
-                // Beside the barrel, in the shooter's sight. A blast pushes a body once for each
-                // child it has.
+                // Beside the barrel, in the shooter's sight.
                 GameObject crate = Solid(set.transform, "Crate", Ahead(42, 6 * i + 4, 0.5f), Vector3.one);
                 Body(crate, Vector3.one, 5);
                 // A shot pushes the crate along its path; the bullet, left at its hit point until it
@@ -161,7 +158,6 @@ public class DemoScene
                 Detonation_Type_Projectile shot = crate.AddComponent<Detonation_Type_Projectile>();
                 shot.detonationChance = 0;
                 shot.addForce = 150;
-                Child(crate.transform, "planks", Vector3.zero);
             }
         }
         return set.transform;

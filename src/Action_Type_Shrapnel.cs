@@ -155,9 +155,9 @@ public class Action_Type_Shrapnel : MonoBehaviour
                 this.dmgAmount = 1;
                 if ((looksHit && this.damageDecreaseWithRange))
                 {
-                    // This ratio grows with distance: a hit at 6 of 8 units gives 0.75, one at 2
-                    // units gives 0.25. It is 1 when there is no falloff or no hit.
-                    this.dmgAmount = (newHit.distance / this.shrapnelRange);
+                    // Damage falls with distance: a hit at 6 of 8 units gives 0.25, one at 2 units
+                    // gives 0.75. It is 1 when there is no falloff or no hit.
+                    this.dmgAmount = 1 - (newHit.distance / this.shrapnelRange);
                 }
 
                 if ((looksHit && this.causesEffect))

@@ -77,9 +77,9 @@ public class Action_Type_SmokeTrails : MonoBehaviour
             setPos.z = (setPos.z + UnityEngine.Random.Range(0f, 5f));
             if ((this.smokeTrailType != null))
             {
-                // The bound is rolled again on every pass of the loop, so the count is not one
-                // fixed draw. With defaults each bound is floor of a value in [2, 10).
-                for (int i = 0; i < Mathf.Floor(UnityEngine.Random.Range(this.numberOfTrails.x, this.numberOfTrails.y)); i++)
+                // The count is one draw, the floor of a value in [2, 10) with defaults.
+                float trailCount = Mathf.Floor(UnityEngine.Random.Range(this.numberOfTrails.x, this.numberOfTrails.y));
+                for (int i = 0; i < trailCount; i++)
                 {
                     faceDir = this.transform.up;
                     // The position is reset each pass, so the random x/z jitter set before the

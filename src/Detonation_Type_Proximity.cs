@@ -33,6 +33,7 @@ public class Detonation_Type_Proximity : MonoBehaviour
     {
         this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
         this.rayTarget = (new GameObject());
+        this.rayTarget.transform.parent = this.transform;
     }
 
     public virtual void Update()

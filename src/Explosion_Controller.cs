@@ -201,7 +201,7 @@ public class Explosion_Controller : MonoBehaviour {
 			effectObjects[orI].particleSystem.GetParticles(particles);
 
 			// For all newly added particles, set position and velocity
-			int newPart = particleCount - addRate;
+			int newPart = Mathf.Max(particleCount - addRate, 0);
 			while(newPart < particleCount){
 				particles[newPart].position = effectPos;
 				// A zero vector keeps the particle's own velocity; size and life likewise stay
@@ -236,7 +236,7 @@ public class Explosion_Controller : MonoBehaviour {
 		sndPitch = 1.0f;
 		sndVol = 1.0f;
 		if(sndFile == null){
-			soundFile = defaultExplosionSound[Random.Range(0, (defaultExplosionSound).Length - 1)];
+			soundFile = defaultExplosionSound[Random.Range(0, (defaultExplosionSound).Length)];
 		}else{
 			soundFile = sndFile;
 		}
@@ -289,7 +289,7 @@ public class Explosion_Controller : MonoBehaviour {
 		((AudioSource)((sndObjects[currentSound]).GetComponent(typeof(AudioSource)))).Play();
 		}
 		currentSound = currentSound + 1;
-		if(currentSound >= maxSounds - 1){
+		if(currentSound >= maxSounds){
 			currentSound = 0;
 		}
 		}
@@ -329,7 +329,7 @@ public class Explosion_Controller : MonoBehaviour {
 			lblObjects[currentLabel].transform.localEulerAngles = lblAngles;
 		}
 		currentLabel++;
-		if(currentLabel >= maxLabels - 1){
+		if(currentLabel >= maxLabels){
 			currentLabel = 0;
 		}
 	}
@@ -346,7 +346,7 @@ public class Explosion_Controller : MonoBehaviour {
 		crtObjects[currentCartridge].rigidbody.AddTorque(crtObjects[currentCartridge].transform.up * Random.Range(200f, 600f));
 		crtObjects[currentCartridge].rigidbody.AddForce(crtForce * Random.Range(150f, 200f));
 		currentCartridge++;
-		if(currentCartridge >= maxCartridges - 1){
+		if(currentCartridge >= maxCartridges){
 			currentCartridge = 0;
 		}
 	}
@@ -372,14 +372,14 @@ public class Explosion_Controller : MonoBehaviour {
 					break;
 				}
 				startCounter++;
-				if(startCounter >= maxObjects - 1){
+				if(startCounter >= maxObjects){
 					startCounter = 0;
 				}
 			}
 	 		objObjects[currentObject].transform.position = objPos;
 			returnObj = currentObject;
 			currentObject++;
-			if(currentObject >= maxObjects - 1){
+			if(currentObject >= maxObjects){
 				currentObject = 0;
 			}
 		}

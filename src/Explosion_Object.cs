@@ -48,6 +48,7 @@ public class Explosion_Object : MonoBehaviour
 	private float lightTimer;
 	private bool hasSounded;
 	private bool ignoreForce;
+	private bool isDetonating;
 
 	public virtual void Start()
 	{
@@ -65,6 +66,10 @@ public class Explosion_Object : MonoBehaviour
 			else if (transform.parent != null && transform.parent.collider != null)
 			{
 				detonationObject = transform.parent.transform;
+			}
+			else
+			{
+				detonationObject = transform;
 			}
 		}
 		return;
@@ -112,10 +117,11 @@ public class Explosion_Object : MonoBehaviour
 				detonate = RunArmingCheck();
 			}
 		}
-		// A detonation that is still waiting on its fuse leaves hasDetonated false, so this can
-		// start another Detonate coroutine on each frame of the wait. A misfire starts none.
-		if (detonate && hasDetonated == false && !misfired)
+		// One Detonate coroutine runs per detonation, however many frames its fuse waits. A
+		// misfire starts none.
+		if (detonate && hasDetonated == false && !misfired && !isDetonating)
 		{
+			isDetonating = true;
 			StartCoroutine(Detonate());
 		}
 		// One second after firing, all firing state is cleared so the object can detonate again
@@ -127,6 +133,8 @@ public class Explosion_Object : MonoBehaviour
 			{
 				resetDetTime = 0;
 				detTime = 0;
+				fuzeTimer = 0;
+				isDetonating = false;
 				detonate = false;
 				doDetonate = false;
 				hasDetonated = false;
@@ -172,7 +180,6 @@ public class Explosion_Object : MonoBehaviour
 			{
 				addTime = 2f;
 			}
-			// fuzeTimer is never reset, so delays add up over repeated detonations.
 			fuzeTimer += addTime;
 		}
 		if (randomVariance > 0)
@@ -308,22 +315,23 @@ public class Explosion_Object : MonoBehaviour
 				{
 					newforce = 0;
 				}
-				// Force is applied once for each child of the hit body, so a body with no children
-				// gets no push, and one with several gets pushed several times.
+				// Explosive children of the hit body take the force into their detonationFactor; the
+				// body is pushed once, unless one of them ignores physics.
+				ignoreForce = false;
 				foreach (Transform child in hit.transform)
 				{
 					if ((Explosion_Object)child.gameObject.GetComponent(typeof(Explosion_Object)) != null)
 					{
 						((Explosion_Object)child.gameObject.GetComponent(typeof(Explosion_Object))).detonationFactor = ((Explosion_Object)child.gameObject.GetComponent(typeof(Explosion_Object))).detonationFactor + newforce;
-						if (((Explosion_Object)child.gameObject.GetComponent(typeof(Explosion_Object))).ignore_physics == false)
+						if (((Explosion_Object)child.gameObject.GetComponent(typeof(Explosion_Object))).ignore_physics)
 						{
-							hit.rigidbody.AddExplosionForce(newforce, where, explosiveRadius, 3);
+							ignoreForce = true;
 						}
 					}
-					else
-					{
-						hit.rigidbody.AddExplosionForce(newforce, where, explosiveRadius, 3);
-					}
+				}
+				if (ignoreForce == false)
+				{
+					hit.rigidbody.AddExplosionForce(newforce, where, explosiveRadius, 3);
 				}
 			}
 		}

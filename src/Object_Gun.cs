@@ -477,7 +477,7 @@ public class Object_Gun : MonoBehaviour
     
     /// <summary>
     /// Spawns a physics copy of the current magazine (full or empty model by remaining rounds) and
-    /// hides the attached one. State is always cleared, even when showDrop is false.
+    /// removes the attached one. State is always cleared, even when showDrop is false.
     /// </summary>
     public virtual void DropMagazine(bool showDrop)
     {
@@ -522,6 +522,11 @@ public class Object_Gun : MonoBehaviour
                 
             }
             
+        }
+        
+        if (currentMagazinePrefab != null)
+        {
+            Destroy(currentMagazinePrefab.gameObject);
         }
         
         currentMagazinePrefab = null;
@@ -692,8 +697,7 @@ public class Object_Gun : MonoBehaviour
             cwObject.rigidbody.AddTorque(cwObject.transform.up * UnityEngine.Random.Range(200F, 600F));
             cwObject.rigidbody.AddForce(amt * UnityEngine.Random.Range(150F, 200F));
             currentCartridge++;
-            // Wraps one before the end, so the last pooled case is never used.
-            if (currentCartridge >= maxCustomCartridges - 1)
+            if (currentCartridge >= maxCustomCartridges)
             {
                 currentCartridge = 0;
             }

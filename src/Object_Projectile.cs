@@ -147,13 +147,13 @@ public class Object_Projectile : MonoBehaviour
 		camobj = Camera.main.gameObject;
 		RaycastHit raycastHit = default(RaycastHit);
 		Ray ray = default(Ray);
-		// When not targeting, the ray stays default, so the aim point is taken along the world Z
-		// axis from the origin.
+		// Aiming without the sight takes the aim point on the camera's centre ray; through the
+		// sight, or not aiming, the projectile keeps the barrel's direction.
 		if (gunComponent.isTargeting && !gunComponent.isUsingSight)
 		{
 			ray = camobj.camera.ScreenPointToRay(new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 1f));
 		}
-		else if (gunComponent.isTargeting && gunComponent.isUsingSight)
+		else
 		{
 			ray = new Ray(transform.position, transform.forward);
 		}
@@ -250,11 +250,11 @@ public class Object_Projectile : MonoBehaviour
 			trailComponent.endWidth = 0f;
 			light.enabled = false;
 		}
-		// This runs after the block above and so overrides its light setting while lights are
-		// allowed.
+		// While lights are allowed the tracer light follows enableTracerLight, and stays off
+		// before tracerStartTime like the trail above.
 		if (explosionControl.allowLights)
 		{
-			light.enabled = enableTracerLight;
+			light.enabled = enableTracerLight && !(projectLife < tracerStartTime);
 		}
 		if (!explosionControl.allowLights)
 		{
@@ -381,11 +381,11 @@ public class Object_Projectile : MonoBehaviour
 					}
 				}
 			}
-			else
+			if (!flag)
 			{
-				// The first force is applied only when the first check finds nothing ahead, so a
-				// target closer than detectRange at spawn is hit without the force ever being
-				// applied.
+				// The first force is applied only when a check finds nothing ahead to hit (no hit,
+				// or one on a layer not in detectLayers), so a target closer than detectRange at
+				// spawn is hit without the force ever being applied.
 				if (!hasBeenFired)
 				{
 					hasBeenFired = true;

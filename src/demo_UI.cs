@@ -101,7 +101,7 @@ public class demo_UI : MonoBehaviour
 
 	private bool changeTimeScale;
 
-	public float timeTgt = 0.2f;
+	public float timeTgt = 1.1f;
 
 	public float timesc = 1f;
 

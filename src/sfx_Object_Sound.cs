@@ -77,9 +77,9 @@ public class sfx_Object_Sound : MonoBehaviour
 		{
 			float num2 = Vector3.Distance(audioListenerObject.transform.position, lastBulletPos);
 			float num3 = Vector3.Distance(audioListenerObject.transform.position, transform.position);
-			// Plays only when the bullet is getting closer, its distance divided by the frame time
-			// reaches minimumSpeed, and it is within minimumDistance.
-			if (num3 < num2 && num3 / Time.deltaTime >= minimumSpeed && num3 <= minimumDistance)
+			// Plays only when the bullet is getting closer, at a closing speed (distance gained
+			// over the frame time) of at least minimumSpeed, and is within minimumDistance.
+			if (num3 < num2 && (num2 - num3) / Time.deltaTime >= minimumSpeed && num3 <= minimumDistance)
 			{
 				PlaySound(SoundFile[(int)Mathf.Floor(UnityEngine.Random.Range(0f, (float)SoundFile.Length - 0.1f))]);
 				playNum++;

@@ -42,9 +42,9 @@ public class ControllerTests : SceneTest
     public void AddSound_SkipsABusySource()
     {
         AudioClip clip = Clip("long", 5);
-        for (int i = 0; i < 10; i++) controller.StartCoroutine(controller.AddSound(false, 0, Vector3.zero, new Vector3(1, 1, 0), clip, 0));
+        for (int i = 0; i < 11; i++) controller.StartCoroutine(controller.AddSound(false, 0, Vector3.zero, new Vector3(1, 1, 0), clip, 0));
         Engine.Run(0.1f);
-        Assert.Equal(9, Logged("Sound long"));
+        Assert.Equal(10, Logged("Sound long"));
     }
 
     [Fact]

@@ -33,12 +33,17 @@ public class EffectTests : SceneTest
     }
 
     [Fact]
-    public void BulletFlyBy_SoundsAsTheBulletClosesOnTheListener()
+    public void BulletFlyBy_SoundsAsTheBulletClosesOnTheListenerFastEnough()
     {
         Transform bullet = gun.magazineLoading[2].GetComponent<Object_Magazine>().magazineLoading[0];
         GameObject ear = new GameObject("ear");
-        ear.transform.position = new Vector3(0, 900, 30);
         controller.audioListenerObject = ear.transform;
+        // Passing 50 units to the side, it comes within range closing slower than minimumSpeed.
+        ear.transform.position = new Vector3(0, 1050, 150);
+        Object.Instantiate(bullet, new Vector3(0, 1000, 0), Quaternion.identity);
+        Engine.Run(0.3f);
+        Assert.Equal(0, Logged("Sound flyby"));
+        ear.transform.position = new Vector3(0, 1000, 150);
         Object.Instantiate(bullet, new Vector3(0, 1000, 0), Quaternion.identity);
         Engine.Run(0.3f);
         Assert.Equal(1, Logged("Sound flyby"));

@@ -35,6 +35,16 @@ public class ExplosionTests : SceneTest
     }
 
     [Fact]
+    public void Explosion_WithoutAColliderStillGoes()
+    {
+        Explosion_Object flare = new GameObject("Flare").AddComponent<Explosion_Object>();
+        flare.emitSound = false;
+        flare.detonate = true;
+        Engine.Run(0.6f);
+        Assert.Equal(1, Logged("Destroy Flare"));
+    }
+
+    [Fact]
     public void FarExplosion_IsHeardAfterItsDelayThoughTheChargeIsGone()
     {
         Explosion_Object blast = TimedCharge();
@@ -124,7 +134,7 @@ public class ExplosionTests : SceneTest
     }
 
     [Fact]
-    public void FuseDelay_PassiveChargesWaitWhileManyExplosionsAreCounted()
+    public void FuseDelay_PassiveChargesWaitWhileManyExplosionsAreCountedAndAFuseGoesOffOnce()
     {
         Explosion_Object blast = TimedCharge();
         controller.concurrentExplosions = 10;
@@ -133,5 +143,11 @@ public class ExplosionTests : SceneTest
         Assert.False(blast.hasDetonated);
         Engine.Run(2.5f);
         Assert.True(blast.hasDetonated);
+        Explosion_Object varied = TimedCharge();
+        varied.randomVariance = 0.2f;
+        varied.customExplosionType = controller.objectsRegistry[0];
+        varied.detonate = true;
+        Engine.Run(0.6f);
+        Assert.Equal(1, Logged("Instantiate debris_cached(Clone)") - controller.maxObjects);
     }
 }

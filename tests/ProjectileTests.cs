@@ -35,6 +35,31 @@ public class ProjectileTests : SceneTest
     }
 
     [Fact]
+    public void Projectile_FiredWithoutAimingKeepsTheBarrelsDirection()
+    {
+        gun.gunJamRate = 0;
+        gun.CycleBolt(1, false);
+        Engine.Run(0.2f);
+        gun.isFiring = true;
+        Engine.Run(0.06f);
+        Transform shot = GameObject.Find("bullet_762(Clone)").transform;
+        Assert.True(Vector3.Dot(shot.forward, gun.barrelObject.forward) > 0.999f);
+    }
+
+    [Fact]
+    public void Projectile_IsLaunchedThoughAnObjectOffItsDetectLayersIsAhead()
+    {
+        GameObject glass = new GameObject("Glass");
+        glass.layer = 9;
+        glass.transform.position = new Vector3(0, 1000, 30);
+        glass.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+        Object_Projectile shot = (Object_Projectile)Object.Instantiate(Bullet(gun), new Vector3(0, 1000, 0), Quaternion.identity);
+        shot.detectLayers = ~(1 << 9);
+        Engine.Run(0.1f);
+        Assert.True(shot.transform.position.z > 20);
+    }
+
+    [Fact]
     public void Projectile_WithoutATargetGoesAfterAboutFourSeconds()
     {
         Object.Instantiate(Bullet(gun), new Vector3(0, 10000, 0), Quaternion.identity);
