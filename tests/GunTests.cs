@@ -6,13 +6,6 @@ using Xunit;
 // them alone.
 public class GunTests : SceneTest
 {
-    void Chamber()
-    {
-        gun.gunJamRate = 0;
-        gun.CycleBolt(1, false);
-        Engine.Run(0.2f);
-    }
-
     static Transform[] Cases() { return GameObject.Find("_ExplCartridges").transform.Cast<Transform>().ToArray(); }
 
     [Fact]

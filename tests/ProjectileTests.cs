@@ -37,9 +37,7 @@ public class ProjectileTests : SceneTest
     [Fact]
     public void Projectile_FiredWithoutAimingKeepsTheBarrelsDirection()
     {
-        gun.gunJamRate = 0;
-        gun.CycleBolt(1, false);
-        Engine.Run(0.2f);
+        Chamber();
         gun.isFiring = true;
         Engine.Run(0.06f);
         Transform shot = GameObject.Find("bullet_762(Clone)").transform;

@@ -55,6 +55,14 @@ public abstract class SceneTest
         }
     }
 
+    /// <summary>Chambers a round through the gun itself, with jams off.</summary>
+    protected void Chamber()
+    {
+        gun.gunJamRate = 0;
+        gun.CycleBolt(1, false);
+        Engine.Run(0.2f);
+    }
+
     /// <summary>Chambers a round with a tap of r and aims with Fire2.</summary>
     protected static void ChamberAndAim()
     {
