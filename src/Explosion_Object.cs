@@ -1,5 +1,3 @@
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using System.Collections;
 using System;
 using UnityEngine;

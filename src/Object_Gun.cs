@@ -681,11 +681,7 @@ public class Object_Gun : MonoBehaviour
         {
             Vector3 spawnPos = breachObject.transform.position;
             Vector3 spawnFor = breachObject.transform.forward;
-            Transform cwObject;
-
-            object obj2 = custCrtObjects[currentCartridge];
-            if (!(obj2 is Transform)) obj2 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(Transform));
-            cwObject = ((Transform)(obj2));
+            Transform cwObject = ((Transform)(custCrtObjects[currentCartridge]));
             cwObject.rigidbody.velocity = new Vector3(0, 0, 0);
             cwObject.rigidbody.isKinematic = true;
             cwObject.transform.position = spawnPos;

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -204,7 +203,7 @@ public class demo_UI : MonoBehaviour
 		// accumulated per-frame rates. The sums then reset.
 		if (!(timeleft > 0f))
 		{
-			GuiMsg = RuntimeServices.op_Addition("FPS:", (accum / (float)frames).ToString("f0"));
+			GuiMsg = "FPS:" + (accum / (float)frames).ToString("f0");
 			timeleft = updateInterval;
 			accum = 0f;
 			frames = 0;
@@ -386,7 +385,7 @@ public class demo_UI : MonoBehaviour
 		{
 			GUI.color = new Color(0f, 0f, 0f, 1f);
 			Rect position = new Rect(Input.mousePosition.x + 10f, (float)Screen.height - Input.mousePosition.y - 10f, 150f, 30f);
-			GUI.Label(position, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(":", Input.mousePosition.x.ToString()), ","), ((float)Screen.height - Input.mousePosition.y).ToString()));
+			GUI.Label(position, ":" + Input.mousePosition.x.ToString() + "," + ((float)Screen.height - Input.mousePosition.y).ToString());
 		}
 		GUI.color = ColorOrange;
 		GUI.Label(new Rect(880f, 6f, 150f, 30f), GuiMsg);
@@ -656,12 +655,12 @@ public class demo_UI : MonoBehaviour
 				if (gunComponent.firingModes[gunComponent.currentFiringMode] == 1)
 				{
 					GUI.DrawTexture(new Rect(215f, 532f, 101f, 62f), tex_modeSingle, ScaleMode.StretchToFill, true, 1f);
-					GUI.Label(new Rect(285f, 528f, 150f, 30f), RuntimeServices.op_Addition("x ", gunComponent.firingModes[gunComponent.currentFiringMode]));
+					GUI.Label(new Rect(285f, 528f, 150f, 30f), "x " + gunComponent.firingModes[gunComponent.currentFiringMode]);
 				}
 				else if (gunComponent.firingModes[gunComponent.currentFiringMode] > 1)
 				{
 					GUI.DrawTexture(new Rect(215f, 532f, 101f, 62f), tex_modeBurst, ScaleMode.StretchToFill, true, 1f);
-					GUI.Label(new Rect(285f, 528f, 150f, 30f), RuntimeServices.op_Addition("x ", gunComponent.firingModes[gunComponent.currentFiringMode]));
+					GUI.Label(new Rect(285f, 528f, 150f, 30f), "x " + gunComponent.firingModes[gunComponent.currentFiringMode]);
 				}
 				else if (gunComponent.firingModes[gunComponent.currentFiringMode] == 0)
 				{
@@ -739,7 +738,7 @@ public class demo_UI : MonoBehaviour
 				}
 				// After the loop, i equals num + 1, so the count label sits just past the last
 				// icon. For example, with 30 rounds it is at x = 744.
-				GUI.Label(new Rect((float)(465 + 9 * i), 570f, 60f, 20f), RuntimeServices.op_Addition("x ", rounds2));
+				GUI.Label(new Rect((float)(465 + 9 * i), 570f, 60f, 20f), "x " + rounds2);
 			}
 		}
 		if (tex_fade != null)
