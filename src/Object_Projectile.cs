@@ -138,15 +138,13 @@ public class Object_Projectile : MonoBehaviour
 		// Preset ammo types overwrite the inspector velocity; only AmmunitionType.custom keeps it.
 		if (usingAmmunitionType != AmmunitionType.custom)
 		{
-			Vector3 value = SetAmmoTypes();
-			velocity = value.x;
+			velocity = SetAmmoTypes().x;
 		}
 		// Launch force grows linearly with velocity, e.g. 720 gives 720*100+10000 = 82000.
 		initialEnergy = velocity * 100f + 10000f;
 		currentEnergy = initialEnergy;
 		camobj = Camera.main.gameObject;
-		RaycastHit raycastHit = default(RaycastHit);
-		Ray ray = default(Ray);
+		Ray ray;
 		// Aiming without the sight takes the aim point on the camera's centre ray; through the
 		// sight, or not aiming, the projectile keeps the barrel's direction.
 		if (gunComponent.isTargeting && !gunComponent.isUsingSight)
@@ -163,26 +161,22 @@ public class Object_Projectile : MonoBehaviour
 			transform.LookAt(point);
 			// Spread narrows as gunAccuracy rises toward 1, e.g. accuracy 0.8 gives up to
 			// ±0.2*0.15 = 0.03 degrees.
-			float num = transform.localEulerAngles.x + UnityEngine.Random.Range(gunComponent.gunAccuracy - 1f, -(gunComponent.gunAccuracy - 1f)) * 0.15f;
-			Vector3 localEulerAngles = transform.localEulerAngles;
-			float num2 = localEulerAngles.x = num;
-			Vector3 vector = (transform.localEulerAngles = localEulerAngles);
-			float num3 = transform.localEulerAngles.y + UnityEngine.Random.Range(gunComponent.gunAccuracy - 1f, -(gunComponent.gunAccuracy - 1f)) * 0.15f;
-			Vector3 localEulerAngles2 = transform.localEulerAngles;
-			float num4 = localEulerAngles2.y = num3;
-			Vector3 vector2 = (transform.localEulerAngles = localEulerAngles2);
+			Vector3 spreadAngles = transform.localEulerAngles;
+			spreadAngles.x += UnityEngine.Random.Range(gunComponent.gunAccuracy - 1f, -(gunComponent.gunAccuracy - 1f)) * 0.15f;
+			transform.localEulerAngles = spreadAngles;
+			spreadAngles = transform.localEulerAngles;
+			spreadAngles.y += UnityEngine.Random.Range(gunComponent.gunAccuracy - 1f, -(gunComponent.gunAccuracy - 1f)) * 0.15f;
+			transform.localEulerAngles = spreadAngles;
 		}
 		// Start position is stored before the per-shot variance is applied, and is used later to
 		// measure actual speed.
 		startPosition = transform.position;
-		float num5 = transform.localEulerAngles.x + UnityEngine.Random.Range(0f - directionalVariance.x, directionalVariance.x);
-		Vector3 localEulerAngles3 = transform.localEulerAngles;
-		float num6 = (localEulerAngles3.x = num5);
-		Vector3 vector3 = (transform.localEulerAngles = localEulerAngles3);
-		float num7 = transform.localEulerAngles.y + UnityEngine.Random.Range(0f - directionalVariance.y, directionalVariance.y);
-		Vector3 localEulerAngles4 = transform.localEulerAngles;
-		float num8 = (localEulerAngles4.y = num7);
-		Vector3 vector4 = (transform.localEulerAngles = localEulerAngles4);
+		Vector3 varianceAngles = transform.localEulerAngles;
+		varianceAngles.x += UnityEngine.Random.Range(-directionalVariance.x, directionalVariance.x);
+		transform.localEulerAngles = varianceAngles;
+		varianceAngles = transform.localEulerAngles;
+		varianceAngles.y += UnityEngine.Random.Range(-directionalVariance.y, directionalVariance.y);
+		transform.localEulerAngles = varianceAngles;
 		trailComponent = (TrailRenderer)gameObject.GetComponent(typeof(TrailRenderer));
 		isATracer = true;
 		if (usingTracerType == TracerType.none)
@@ -276,38 +270,38 @@ public class Object_Projectile : MonoBehaviour
 		detectRange = Mathf.Clamp(detectRange, 0f, 100f);
 		DetonateStart();
 		delayTime += Time.deltaTime;
-		bool flag = false;
+		bool hitFound = false;
 		// Checks run at most detectSensitivity times per second, e.g. 40 gives one raycast every
 		// 0.025 s.
-		float num = 1f / detectSensitivity;
-		if (delayTime >= num)
+		float detectDelay = 1f / detectSensitivity;
+		if (delayTime >= detectDelay)
 		{
 			delayTime = 0f;
 			RaycastHit hitInfo = default(RaycastHit);
 			if (Physics.Raycast(transform.position, transform.forward, out hitInfo, detectRange))
 			{
-				flag = true;
-				if ((UnityEngine.Object)hitInfo.transform.gameObject == (UnityEngine.Object)gameObject)
+				hitFound = true;
+				if (hitInfo.transform.gameObject == gameObject)
 				{
-					flag = false;
+					hitFound = false;
 				}
 				if (hitInfo.distance > detectRange)
 				{
-					flag = false;
+					hitFound = false;
 				}
-				bool flag2 = false;
+				bool didHitLayerMask = false;
 				// Converts the hit object's layer into a bit to test against the detectLayers
 				// mask.
-				int num2 = 1 << (hitInfo.transform.gameObject.layer & 0x1F);
-				if ((bool)((detectLayers.value & num2) > 0))
+				int hitLayerBit = 1 << (hitInfo.transform.gameObject.layer & 0x1F);
+				if ((detectLayers.value & hitLayerBit) > 0)
 				{
-					flag2 = true;
+					didHitLayerMask = true;
 				}
-				if (!flag2)
+				if (!didHitLayerMask)
 				{
-					flag = false;
+					hitFound = false;
 				}
-				if (flag)
+				if (hitFound)
 				{
 					showHitLabels = true;
 					showHitEffects = true;
@@ -381,7 +375,7 @@ public class Object_Projectile : MonoBehaviour
 					}
 				}
 			}
-			if (!flag)
+			if (!hitFound)
 			{
 				// The first force is applied only when a check finds nothing ahead to hit (no hit,
 				// or one on a layer not in detectLayers), so a target closer than detectRange at
@@ -415,8 +409,7 @@ public class Object_Projectile : MonoBehaviour
 	/// </summary>
 	public virtual void DetonateStart()
 	{
-		bool flag = true;
-		if (detonate == flag && !hasDetonated)
+		if (detonate && !hasDetonated)
 		{
 			explosionObject.detonate = true;
 			if (numDetonations >= maxDetonations)
@@ -427,7 +420,7 @@ public class Object_Projectile : MonoBehaviour
 			if (showHitLabels)
 			{
 				Material hitLabelMaterial = null;
-				if ((UnityEngine.Object)customHit != (UnityEngine.Object)null)
+				if (customHit != null)
 				{
 					hitLabelMaterial = customHit.renderer.sharedMaterial;
 				}
@@ -444,18 +437,15 @@ public class Object_Projectile : MonoBehaviour
 		currentEnergy *= UnityEngine.Random.Range(0.001f, 0.002f);
 		// Harder targets scatter a ricochet more widely, up to ±15*targetHardness degrees on each
 		// axis.
-		float num = transform.eulerAngles.x + UnityEngine.Random.Range(-15f, 15f) * targetHardness;
-		Vector3 eulerAngles = transform.eulerAngles;
-		float num2 = eulerAngles.x = num;
-		Vector3 vector = (transform.eulerAngles = eulerAngles);
-		float num3 = transform.eulerAngles.y + UnityEngine.Random.Range(-15f, 15f) * targetHardness;
-		Vector3 eulerAngles2 = transform.eulerAngles;
-		float num4 = eulerAngles2.y = num3;
-		Vector3 vector2 = (transform.eulerAngles = eulerAngles2);
-		float num5 = transform.eulerAngles.z + UnityEngine.Random.Range(-15f, 15f) * targetHardness;
-		Vector3 eulerAngles3 = transform.eulerAngles;
-		float num6 = (eulerAngles3.z = num5);
-		Vector3 vector3 = (transform.eulerAngles = eulerAngles3);
+		Vector3 bounceAngles = transform.eulerAngles;
+		bounceAngles.x += UnityEngine.Random.Range(-15f, 15f) * targetHardness;
+		transform.eulerAngles = bounceAngles;
+		bounceAngles = transform.eulerAngles;
+		bounceAngles.y += UnityEngine.Random.Range(-15f, 15f) * targetHardness;
+		transform.eulerAngles = bounceAngles;
+		bounceAngles = transform.eulerAngles;
+		bounceAngles.z += UnityEngine.Random.Range(-15f, 15f) * targetHardness;
+		transform.eulerAngles = bounceAngles;
 		GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * currentEnergy);
 	}
 
