@@ -70,12 +70,10 @@ public class Explosion_Object : MonoBehaviour
 				detonationObject = transform;
 			}
 		}
-		return;
 	}
 
 	public virtual void Update()
 	{
-		bool r = true;
 		bool misfired = false;
 		// Keeps the misfire roll a valid probability; 0.25 means about one request in four fails
 		// this frame.
@@ -139,7 +137,7 @@ public class Explosion_Object : MonoBehaviour
 				hasSounded = false;
 			}
 		}
-		if (destroyObject == r)
+		if (destroyObject)
 		{
 			// Label children are moved to the label parent and far below the scene so they survive
 			// the destroy below.
@@ -156,14 +154,13 @@ public class Explosion_Object : MonoBehaviour
 			if (destroyTime >= 0.5f)
 			{
 				destroyTime = 0;
-				if (detonationObject != (Transform)transform)
+				if (detonationObject != transform)
 				{
 					UnityEngine.Object.Destroy(detonationObject.gameObject);
 				}
 				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
-		return;
 	}
 
 	public virtual IEnumerator Detonate()
@@ -278,11 +275,11 @@ public class Explosion_Object : MonoBehaviour
 			{
 				// Subtracting 0.01 keeps the floored index below Length; with 3 clips the range is
 				// 0 to 2.99.
-				useSoundFile = (AudioClip)explosionSounds[Mathf.FloorToInt(UnityEngine.Random.Range(0, explosionSounds.Length - 0.01f))];
+				useSoundFile = explosionSounds[Mathf.FloorToInt(UnityEngine.Random.Range(0, explosionSounds.Length - 0.01f))];
 			}
 			else if (useSoundFile == null && explosionControl.defaultExplosionSound.Length >= 1)
 			{
-				useSoundFile = (AudioClip)explosionControl.defaultExplosionSound[Mathf.FloorToInt(UnityEngine.Random.Range(0, explosionControl.defaultExplosionSound.Length - 0.01f))];
+				useSoundFile = explosionControl.defaultExplosionSound[Mathf.FloorToInt(UnityEngine.Random.Range(0, explosionControl.defaultExplosionSound.Length - 0.01f))];
 			}
 			else
 			{
@@ -351,7 +348,6 @@ public class Explosion_Object : MonoBehaviour
 			}
 			destroyObject = true;
 		}
-		return;
 	}
 
 	public virtual void RunSound(AudioClip sndFile)
@@ -369,10 +365,5 @@ public class Explosion_Object : MonoBehaviour
 			waitingForSound = false;
 			playSound = false;
 		}
-		return;
-	}
-
-	public virtual void Main()
-	{
 	}
 }
