@@ -373,7 +373,4 @@ public class DemoPlayerController : MonoBehaviour {
 			}
 		}
 	}
-	
-	public virtual void Main () {
-	}
 }

@@ -24,7 +24,4 @@ public class demo_TerrainHack : MonoBehaviour {
 		terrainObject.treeDistance = treeDistance;
 		terrainObject.basemapDistance = baseMapDistance;
 	}
-	
-	public virtual void Main () {
-	}
 }

@@ -16,7 +16,6 @@ public class Object_Debris : MonoBehaviour
 		{
 			rigidbody.AddForce(Physics.gravity * (rigidbody.mass * gravityMultiplier));
 		}
-		return;
 	}
 
 	public virtual void Update()
@@ -35,10 +34,5 @@ public class Object_Debris : MonoBehaviour
 				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
-		return;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -729,8 +729,4 @@ public class Object_Gun : MonoBehaviour
         }
         
     }
-    
-    public virtual void Main()
-    {
-    }
 }

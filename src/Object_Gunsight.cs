@@ -226,8 +226,4 @@ public class Object_Gunsight : MonoBehaviour
         }
         
     }
-    
-    public virtual void Main()
-    {
-    }
 }

@@ -22,8 +22,4 @@ public class Object_Label : MonoBehaviour
     public virtual void Update()
     {
     }
-    
-    public virtual void Main()
-    {
-    }
 }

@@ -31,8 +31,4 @@ public class Object_Magazine : MonoBehaviour
         }
         
     }
-    
-    public virtual void Main()
-    {
-    }
 }

@@ -753,8 +753,4 @@ public class demo_UI : MonoBehaviour
 	{
 		StartCoroutine(explosionControl.AddSound(true, 0f, mainCameraObject.transform.position, new Vector3(1f, 1f, 0f), soundfile, 0f));
 	}
-
-	public virtual void Main()
-	{
-	}
 }
