@@ -16,9 +16,9 @@ public class sfx_Camera_Shake : MonoBehaviour
 
 	public Vector3 movement = new Vector3(0f, 0f, 0f);
 
-	private float shakeFactory;
+	private float shakeFactorY;
 
-	private float shakeFactorx;
+	private float shakeFactorX;
 
 	private float breatheTimer;
 
@@ -51,16 +51,16 @@ public class sfx_Camera_Shake : MonoBehaviour
 			{
 				// The range is skewed, so sideways kicks lean negative, about -1 to +0.5 times
 				// cameraShake.
-				shakeFactorx = movement.x + UnityEngine.Random.Range(cameraShake * 0.5f, 0f - cameraShake);
-				shakeFactory = movement.y + UnityEngine.Random.Range((0f - cameraShake) * 0.2f, cameraShake * 0.2f);
+				shakeFactorX = movement.x + UnityEngine.Random.Range(cameraShake * 0.5f, -cameraShake);
+				shakeFactorY = movement.y + UnityEngine.Random.Range(-cameraShake * 0.2f, cameraShake * 0.2f);
 				shakeTime = 0f;
 			}
-			movement.x = Mathf.Lerp(movement.x, shakeFactorx, Time.deltaTime * 5f);
-			movement.y = Mathf.Lerp(movement.y, shakeFactory, Time.deltaTime * 3f);
+			movement.x = Mathf.Lerp(movement.x, shakeFactorX, Time.deltaTime * 5f);
+			movement.y = Mathf.Lerp(movement.y, shakeFactorY, Time.deltaTime * 3f);
 			// Shake decays exponentially and stops updating once it falls below 0.05.
 			cameraShake = Mathf.Lerp(cameraShake, 0f, Time.deltaTime * 4f);
 		}
-		if ((double)breatheTime > 0.0 && (double)cameraBreathe > 0.0)
+		if (breatheTime > 0f && cameraBreathe > 0f)
 		{
 			breatheTimer += Time.deltaTime;
 			// Breathing swings between ±cameraBreathe; the half-cycle toward the positive side
@@ -68,14 +68,14 @@ public class sfx_Camera_Shake : MonoBehaviour
 			if (breatheTimer > breather)
 			{
 				breatheTimer = 0f;
-				if ((double)setBreathe > 0.0)
+				if (setBreathe > 0f)
 				{
-					setBreathe = 0f - cameraBreathe;
+					setBreathe = -cameraBreathe;
 					breather = breatheTime;
 				}
 				else
 				{
-					setBreathe = 0f + cameraBreathe;
+					setBreathe = cameraBreathe;
 					breather = breatheTime * 1.5f;
 				}
 			}
@@ -83,7 +83,7 @@ public class sfx_Camera_Shake : MonoBehaviour
 		}
 		// Always runs, so movement keeps drifting toward the breathing offset and back to zero
 		// height after a shake.
-		movement.x = Mathf.Lerp(movement.x, breatheFactor, Time.deltaTime * 1f);
-		movement.y = Mathf.Lerp(movement.y, 0f, Time.deltaTime * 1f);
+		movement.x = Mathf.Lerp(movement.x, breatheFactor, Time.deltaTime);
+		movement.y = Mathf.Lerp(movement.y, 0f, Time.deltaTime);
 	}
 }

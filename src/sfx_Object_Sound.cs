@@ -65,8 +65,8 @@ public class sfx_Object_Sound : MonoBehaviour
 		useVolume = Mathf.Clamp(useVolume, 0f, 1f);
 		if (currentSoundActionType == SoundActionType.near && startTime > 0.1f && SoundFile.Length > 0 && playNum < maxNumberOfPlays)
 		{
-			float num = Vector3.Distance(audioListenerObject.transform.position, transform.position);
-			if (!(num > minimumDistance))
+			float listenerDistance = Vector3.Distance(audioListenerObject.transform.position, transform.position);
+			if (!(listenerDistance > minimumDistance))
 			{
 				// The -0.1 keeps the floored index below SoundFile.Length.
 				PlaySound(SoundFile[(int)Mathf.Floor(UnityEngine.Random.Range(0f, (float)SoundFile.Length - 0.1f))]);
@@ -75,11 +75,11 @@ public class sfx_Object_Sound : MonoBehaviour
 		}
 		if (currentSoundActionType == SoundActionType.bullet && startTime > 0.1f && SoundFile.Length > 0 && playNum < maxNumberOfPlays)
 		{
-			float num2 = Vector3.Distance(audioListenerObject.transform.position, lastBulletPos);
-			float num3 = Vector3.Distance(audioListenerObject.transform.position, transform.position);
+			float lastDistance = Vector3.Distance(audioListenerObject.transform.position, lastBulletPos);
+			float distance = Vector3.Distance(audioListenerObject.transform.position, transform.position);
 			// Plays only when the bullet is getting closer, at a closing speed (distance gained
 			// over the frame time) of at least minimumSpeed, and is within minimumDistance.
-			if (num3 < num2 && (num2 - num3) / Time.deltaTime >= minimumSpeed && num3 <= minimumDistance)
+			if (distance < lastDistance && (lastDistance - distance) / Time.deltaTime >= minimumSpeed && distance <= minimumDistance)
 			{
 				PlaySound(SoundFile[(int)Mathf.Floor(UnityEngine.Random.Range(0f, (float)SoundFile.Length - 0.1f))]);
 				playNum++;
@@ -104,12 +104,12 @@ public class sfx_Object_Sound : MonoBehaviour
 	{
 		if (useSound != null)
 		{
-			float y = UnityEngine.Random.Range(variablePitch.x, variablePitch.y);
-			float num = Vector3.Distance(transform.position, audioListenerObject.transform.position);
+			float pitch = UnityEngine.Random.Range(variablePitch.x, variablePitch.y);
+			float distance = Vector3.Distance(transform.position, audioListenerObject.transform.position);
 			// Volume falls linearly with distance and can go negative beyond maxSoundRange; x
 			// carries volume and y carries pitch.
-			float x = useVolume - num / maxSoundRange;
-			StartCoroutine(explosionControl.AddSound(true, 0f, transform.position, new Vector3(x, y, 0f), useSound, maxSoundRange));
+			float volume = useVolume - distance / maxSoundRange;
+			StartCoroutine(explosionControl.AddSound(true, 0f, transform.position, new Vector3(volume, pitch, 0f), useSound, maxSoundRange));
 		}
 	}
 }

@@ -32,11 +32,6 @@ public class sfx_Object_Wind : MonoBehaviour
 
 	public virtual void Update()
 	{
-		// These angles are read but never used; direction comes only from transform.forward.
-		float dirX = transform.eulerAngles.x;
-		float dirY = transform.eulerAngles.y;
-		float dirZ = transform.eulerAngles.z;
-
 		float useStrength = windStrength * 0.1f;
 
 		turbTimer += Time.deltaTime;
