@@ -110,19 +110,19 @@ public class demo_UI : MonoBehaviour
 
 	private float demoTimer;
 
-	private bool demo1flag1;
+	private bool hasReloaded;
 
-	private bool demo1flag2;
+	private bool hasChambered;
 
-	private bool demo1flag3;
+	private bool hasAimed;
 
-	private bool demo1flag4;
+	private bool hasFired;
 
-	private bool demo1flag5;
+	private bool hasClearedJam;
 
-	private bool demo1flag6;
+	private bool hasChangedMode;
 
-	private bool demo1flag7;
+	private bool hasChangedMagazine;
 
 	private int demoNumBullets;
 
@@ -329,13 +329,13 @@ public class demo_UI : MonoBehaviour
 			gunComponent.magazineRounds = 0;
 			gunComponent.currentMagazine = 0;
 			gunComponent.currentFiringMode = 0;
-			demo1flag1 = false;
-			demo1flag2 = false;
-			demo1flag3 = false;
-			demo1flag4 = false;
-			demo1flag5 = false;
-			demo1flag6 = false;
-			demo1flag7 = false;
+			hasReloaded = false;
+			hasChambered = false;
+			hasAimed = false;
+			hasFired = false;
+			hasClearedJam = false;
+			hasChangedMode = false;
+			hasChangedMagazine = false;
 			if (sceneObjects01 == null)
 			{
 				// spawnObjects is indexed by section number, so it needs at least maxSections + 1
@@ -473,47 +473,47 @@ public class demo_UI : MonoBehaviour
 			// and flags are cleared only in SetScene.
 			if (gunComponent.isReloading)
 			{
-				demo1flag1 = true;
+				hasReloaded = true;
 			}
-			if (demo1flag1 && gunComponent.ammoIsChambered)
+			if (hasReloaded && gunComponent.ammoIsChambered)
 			{
-				demo1flag2 = true;
+				hasChambered = true;
 			}
-			if (demo1flag2 && gunComponent.isTargeting)
+			if (hasChambered && gunComponent.isTargeting)
 			{
-				demo1flag3 = true;
+				hasAimed = true;
 			}
 			// The timer restarts at each later step, so the next hint appears a few seconds after
 			// the previous action.
-			if (demo1flag3 && !demo1flag4 && gunComponent.isFiring)
+			if (hasAimed && !hasFired && gunComponent.isFiring)
 			{
-				demo1flag4 = true;
+				hasFired = true;
 				demoTimer = 0f;
 			}
 			// After firing, if the player has not had a jam within 3 s, one is forced, so that
 			// step 5 always occurs.
-			if (demo1flag4 && !demo1flag5 && !gunComponent.gunIsJammed && !(demoTimer <= 3f))
+			if (hasFired && !hasClearedJam && !gunComponent.gunIsJammed && !(demoTimer <= 3f))
 			{
 				gunComponent.gunIsJammed = true;
 			}
-			if (demo1flag4 && !demo1flag5 && gunComponent.gunIsJammed && gunComponent.isClearing)
+			if (hasFired && !hasClearedJam && gunComponent.gunIsJammed && gunComponent.isClearing)
 			{
-				demo1flag5 = true;
+				hasClearedJam = true;
 				demoTimer = 0f;
 			}
-			if (demo1flag5 && !demo1flag6 && gunComponent.currentFiringMode != 0)
+			if (hasClearedJam && !hasChangedMode && gunComponent.currentFiringMode != 0)
 			{
-				demo1flag6 = true;
+				hasChangedMode = true;
 				demoTimer = 0f;
 			}
-			if (demo1flag6 && !demo1flag7 && gunComponent.currentMagazine != 0)
+			if (hasChangedMode && !hasChangedMagazine && gunComponent.currentMagazine != 0)
 			{
-				demo1flag7 = true;
+				hasChangedMagazine = true;
 				demoTimer = 0f;
 			}
 			// While waiting for the jam step, the jam rate is raised. At every other stage it is
 			// kept very low, so random jams rarely interrupt the tutorial.
-			if (demo1flag4 && !demo1flag5)
+			if (hasFired && !hasClearedJam)
 			{
 				gunComponent.gunJamRate = 0.08f;
 			}
@@ -529,37 +529,37 @@ public class demo_UI : MonoBehaviour
 			{
 				rounds++;
 			}
-			if (!demo1flag1 && !(demoTimer <= 3f))
+			if (!hasReloaded && !(demoTimer <= 3f))
 			{
 				GUI.Button(new Rect(460f, 415f, 90f, 22f), "STEP 1 of 7");
 				GUI.Button(new Rect(460f, 440f, 250f, 50f), "Your Gun is empty, reload it by holding down the middle mouse button for 1/2 a second.");
 			}
-			if (!demo1flag1 || rounds == 0)
+			if (!hasReloaded || rounds == 0)
 			{
 				GUI.Button(new Rect(550f, 500f + Mathf.PingPong(Time.time * 10f, 5f), 80f, 25f), "reload gun");
 				GUI.DrawTexture(new Rect(578f, 521f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_down, ScaleMode.StretchToFill, true, 1f);
 			}
-			if (demo1flag1 && !demo1flag2 && !gunComponent.isReloading)
+			if (hasReloaded && !hasChambered && !gunComponent.isReloading)
 			{
 				GUI.Button(new Rect(320f, 415f, 90f, 22f), "STEP 2 of 7");
 				GUI.Button(new Rect(320f, 440f, 300f, 50f), "Your gun is loaded, but you haven't chambered a round! Press the middle mouse button quickly to cycle the bolt and seat a round in the chamber.");
 			}
-			if (demo1flag1 && rounds > 0 && !gunComponent.ammoIsChambered)
+			if (hasReloaded && rounds > 0 && !gunComponent.ammoIsChambered)
 			{
 				GUI.Button(new Rect(402f, 500f + Mathf.PingPong(Time.time * 10f, 5f), 120f, 25f), "chamber a round");
 				GUI.DrawTexture(new Rect(448f, 521f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_down, ScaleMode.StretchToFill, true, 1f);
 			}
-			if (demo1flag2 && !demo1flag3 && gunComponent.ammoIsChambered)
+			if (hasChambered && !hasAimed && gunComponent.ammoIsChambered)
 			{
 				GUI.Button(new Rect(340f, 415f, 90f, 22f), "STEP 3 of 7");
 				GUI.Button(new Rect(340f, 440f, 250f, 50f), "You are ready to fire, press the right mouse button to aim.");
 			}
-			if (demo1flag3 && !demo1flag4)
+			if (hasAimed && !hasFired)
 			{
 				GUI.Button(new Rect(340f, 415f, 90f, 22f), "STEP 4 of 7");
 				GUI.Button(new Rect(340f, 440f, 250f, 50f), "Now aim at the Target and press the left mouse button to fire.");
 			}
-			if (demo1flag4 && !demo1flag5 && gunComponent.gunIsJammed)
+			if (hasFired && !hasClearedJam && gunComponent.gunIsJammed)
 			{
 				GUI.Button(new Rect(340f, 415f, 90f, 22f), "STEP 5 of 7");
 				GUI.Button(new Rect(340f, 440f, 250f, 50f), "Your Gun is jammed press the middle mouse button to cycle the bolt and clear the jam.");
@@ -569,21 +569,21 @@ public class demo_UI : MonoBehaviour
 				GUI.Button(new Rect(414f, 500f + Mathf.PingPong(Time.time * 10f, 5f), 90f, 25f), "clear the jam");
 				GUI.DrawTexture(new Rect(448f, 521f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_down, ScaleMode.StretchToFill, true, 1f);
 			}
-			if (demo1flag5 && !(demoTimer <= 3f) && !demo1flag6)
+			if (hasClearedJam && !(demoTimer <= 3f) && !hasChangedMode)
 			{
 				GUI.Button(new Rect(160f, 385f, 90f, 22f), "STEP 6 of 7");
 				GUI.Button(new Rect(160f, 410f, 225f, 50f), "Multiple Firing Modes are available.  click the icon below to cycle through the available firing modes.");
 				GUI.Button(new Rect(204f, 470f + Mathf.PingPong(Time.time * 10f, 5f), 115f, 25f), "cycle firing mode");
 				GUI.DrawTexture(new Rect(248f, 491f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_down, ScaleMode.StretchToFill, true, 1f);
 			}
-			if (demo1flag6 && !(demoTimer <= 3f) && !demo1flag7)
+			if (hasChangedMode && !(demoTimer <= 3f) && !hasChangedMagazine)
 			{
 				GUI.Button(new Rect(240f, 385f, 90f, 22f), "STEP 7 of 7");
 				GUI.Button(new Rect(240f, 410f, 300f, 50f), "a magazine's ammunition type and sequence can be customized.  click the icon below to load a different type of magazine.");
 				GUI.Button(new Rect(325f, 470f + Mathf.PingPong(Time.time * 10f, 5f), 135f, 25f), "cycle magazine type");
 				GUI.DrawTexture(new Rect(382f, 491f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_down, ScaleMode.StretchToFill, true, 1f);
 			}
-			if (demo1flag7 && !(demoTimer <= 5f))
+			if (hasChangedMagazine && !(demoTimer <= 5f))
 			{
 				GUI.Button(new Rect(860f, 110f + Mathf.PingPong(Time.time * 10f, 5f), 90f, 25f), "Next Tutorial");
 				GUI.DrawTexture(new Rect(897f, 94f + Mathf.PingPong(Time.time * 10f, 5f), 23f, 19f), tex_arrow_up, ScaleMode.StretchToFill, true, 1f);
@@ -703,14 +703,14 @@ public class demo_UI : MonoBehaviour
 				}
 				// At most 30 round icons fit on the bar. Icons beyond magazineRounds are drawn
 				// dimmed, and all are drawn orange while the gun is jammed.
-				int num = Mathf.Clamp(gunComponent.magazineCapacity, 0, 30);
+				int roundIcons = Mathf.Clamp(gunComponent.magazineCapacity, 0, 30);
 				int i = 1;
-				int rounds2 = 0;
-				for (; i <= num; i++)
+				int loadedRounds = 0;
+				for (; i <= roundIcons; i++)
 				{
 					GUI.color = new Color(1f, 1f, 1f, 0.8f);
-					rounds2 = gunComponent.magazineRounds;
-					if (rounds2 < i)
+					loadedRounds = gunComponent.magazineRounds;
+					if (loadedRounds < i)
 					{
 						GUI.color = new Color(1f, 1f, 1f, 0.25f);
 					}
@@ -723,7 +723,7 @@ public class demo_UI : MonoBehaviour
 						GUI.DrawTexture(new Rect(455f, 550f, 8f, 36f), tex_round, ScaleMode.StretchToFill, true, 1f);
 					}
 					GUI.color = new Color(1f, 1f, 1f, 0.8f);
-					if (rounds2 < i)
+					if (loadedRounds < i)
 					{
 						GUI.color = new Color(1f, 1f, 1f, 0.25f);
 					}
@@ -734,11 +734,11 @@ public class demo_UI : MonoBehaviour
 				GUI.color = new Color(1f, 1f, 1f, 1f);
 				if (gunComponent.ammoIsChambered)
 				{
-					rounds2++;
+					loadedRounds++;
 				}
-				// After the loop, i equals num + 1, so the count label sits just past the last
+				// After the loop, i equals roundIcons + 1, so the count label sits just past the last
 				// icon. For example, with 30 rounds it is at x = 744.
-				GUI.Label(new Rect((float)(465 + 9 * i), 570f, 60f, 20f), "x " + rounds2);
+				GUI.Label(new Rect((float)(465 + 9 * i), 570f, 60f, 20f), "x " + loadedRounds);
 			}
 		}
 		if (tex_fade != null)
