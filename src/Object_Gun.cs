@@ -178,9 +178,9 @@ public class Object_Gun : MonoBehaviour
             // only repositions them and never instantiates at runtime.
             for (int i = 1; i <= maxCustomCartridges; i++)
             {
-                Transform obj = ((Transform)(UnityEngine.Object.Instantiate(customSpentCartridge, new Vector3(0, -300, 0), breachObject.transform.rotation)));
-                obj.transform.parent = crtparentobj.transform;
-                custCrtObjects.Add(obj);
+                Transform spentCase = ((Transform)(UnityEngine.Object.Instantiate(customSpentCartridge, new Vector3(0, -300, 0), breachObject.transform.rotation)));
+                spentCase.transform.parent = crtparentobj.transform;
+                custCrtObjects.Add(spentCase);
             }
             
         }
@@ -189,7 +189,6 @@ public class Object_Gun : MonoBehaviour
     
     public virtual void Update()
     {
-        bool reloadFlag = true;
         if (attachToBone != null)
         {
             transform.position = attachToBone.position;
@@ -269,12 +268,12 @@ public class Object_Gun : MonoBehaviour
         }
         
         // stillReloading keeps a second coroutine from starting while the first is still waiting.
-        if (isReloading == reloadFlag && stillReloading != reloadFlag)
+        if (isReloading && !stillReloading)
         {
             StartCoroutine_Auto(ReloadFirearm(0F));
         }
         
-        projEmitTimer += Time.deltaTime / 1;
+        projEmitTimer += Time.deltaTime;
         // A held trigger cancels firing, so semi-automatic guns need ResetTrigger between shots.
         if (triggerIsPulled)
         {
@@ -344,16 +343,16 @@ public class Object_Gun : MonoBehaviour
                                 // guarantees. Every pellet is spawned from the same chambered
                                 // prefab.
                                 int projectilesPerShot = ((Object_Projectile)(proj.gameObject.GetComponent(typeof(Object_Projectile)))).projectilesPerShot;
-                                Transform proj2 = null;
+                                Transform firedProjectile = null;
                                 for (int p = 1; p <= projectilesPerShot; p++)
                                 {
-                                    proj2 = ((Transform)(UnityEngine.Object.Instantiate(proj, position, rotation)));
-                                    proj2.transform.parent = projParent.transform;
+                                    firedProjectile = ((Transform)(UnityEngine.Object.Instantiate(proj, position, rotation)));
+                                    firedProjectile.transform.parent = projParent.transform;
                                 }
                                 
                                 // Recoil is read from the last spawned pellet; projectilesPerShot
-                                // below 1 leaves proj2 null and throws here.
-                                recoilAmount = ((Object_Projectile)(proj2.gameObject.GetComponent(typeof(Object_Projectile)))).recoilAmount;
+                                // below 1 leaves firedProjectile null and throws here.
+                                recoilAmount = ((Object_Projectile)(firedProjectile.gameObject.GetComponent(typeof(Object_Projectile)))).recoilAmount;
                                 projEmitTimer = 0;
                                 numberOfRounds++;
                                 if (currentLoadingType == LoadingType.repeating)
@@ -483,18 +482,18 @@ public class Object_Gun : MonoBehaviour
     {
         if (showDrop && currentMagazinePrefab != null)
         {
-            Transform emptyMagPrefab = null;
+            Transform dropMagPrefab = null;
             if (magazineRounds == 0)
             {
-                emptyMagPrefab = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazinePrefabEmpty;
+                dropMagPrefab = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazinePrefabEmpty;
             }
             
             if (magazineRounds >= 1)
             {
-                emptyMagPrefab = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazinePrefabFull;
+                dropMagPrefab = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazinePrefabFull;
             }
             
-            if (emptyMagPrefab != null)
+            if (dropMagPrefab != null)
             {
                 Transform magTrans = null;
                 if (currentMagazinePrefab != null)
@@ -502,7 +501,7 @@ public class Object_Gun : MonoBehaviour
                     currentMagazinePrefab.renderer.enabled = false;
                 }
                 
-                magTrans = ((Transform)(UnityEngine.Object.Instantiate(emptyMagPrefab, magazineObject.position, magazineObject.rotation)));
+                magTrans = ((Transform)(UnityEngine.Object.Instantiate(dropMagPrefab, magazineObject.position, magazineObject.rotation)));
                 magTrans.transform.parent = null;
                 if (magTrans.collider != null)
                 {
@@ -540,8 +539,7 @@ public class Object_Gun : MonoBehaviour
         Transform fullMagPrefab = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazinePrefabFull;
         if (fullMagPrefab != null)
         {
-            Transform currentMU = ((Transform)(UnityEngine.Object.Instantiate(fullMagPrefab, magazineObject.position, magazineObject.rotation)));
-            currentMagazinePrefab = currentMU;
+            currentMagazinePrefab = ((Transform)(UnityEngine.Object.Instantiate(fullMagPrefab, magazineObject.position, magazineObject.rotation)));
             currentMagazinePrefab.transform.parent = transform;
             if (currentMagazinePrefab.collider)
             {
@@ -598,10 +596,9 @@ public class Object_Gun : MonoBehaviour
             if (cycleBoltTime == 0)
             {
                 boltCycleMult = timeMult;
-                float newZ2 = 0;
-                Vector3 bolt2 = boltObject.transform.localPosition;
-                bolt2.z = newZ2;
-                boltObject.transform.localPosition = bolt2;
+                Vector3 boltPosition = boltObject.transform.localPosition;
+                boltPosition.z = 0;
+                boltObject.transform.localPosition = boltPosition;
                 if (ammoIsChambered || emptyCtgIsChambered)
                 {
                     if (currentLoadingType != LoadingType.revolver)
@@ -619,8 +616,8 @@ public class Object_Gun : MonoBehaviour
                     // Feed index counts up from the front of the magazine: capacity 30 with 30
                     // rounds takes element 0, with 1 round element 29. The magazine's own loading
                     // array must be at least magazineCapacity long.
-                    int imagazine = magazineCapacity - magazineRounds;
-                    chamberedProjectile = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazineLoading[imagazine];
+                    int feedIndex = magazineCapacity - magazineRounds;
+                    chamberedProjectile = ((Object_Magazine)(magazineLoading[currentMagazine].gameObject.GetComponent(typeof(Object_Magazine)))).magazineLoading[feedIndex];
                     magazineRounds--;
                 }
                 
@@ -636,23 +633,21 @@ public class Object_Gun : MonoBehaviour
             }
             
             float boltTimeMc = (boltCycleMult / rateOfFire);
-            cycleBoltTime += Time.deltaTime / 1;
+            cycleBoltTime += Time.deltaTime;
             if (!(cycleBoltTime > boltTimeMc * 0.45F))
             {
                 // Bolt swings around half of boltCycleLength on the local Z axis, ranging from 0
                 // to boltCycleLength.
                 float angleCf = Mathf.Sin(Time.time * (rateOfFire / boltTimeMc)) * (boltCycleLength * 0.5F);
-                float newZ = (boltCycleLength * 0.5F) + angleCf;
-                Vector3 bolt = boltObject.transform.localPosition;
-                bolt.z = newZ;
-                boltObject.transform.localPosition = bolt;
+                Vector3 boltPosition = boltObject.transform.localPosition;
+                boltPosition.z = (boltCycleLength * 0.5F) + angleCf;
+                boltObject.transform.localPosition = boltPosition;
             }
             else
             {
-                float newZ3 = 0;
-                Vector3 bolt3 = boltObject.transform.localPosition;
-                bolt3.z = newZ3;
-                boltObject.transform.localPosition = bolt3;
+                Vector3 boltPosition = boltObject.transform.localPosition;
+                boltPosition.z = 0;
+                boltObject.transform.localPosition = boltPosition;
                 cycleBoltTime = 0;
             }
             
