@@ -123,8 +123,7 @@ public class Object_Gunsight : MonoBehaviour
                 renderer.enabled = false;
             }
             
-            Vector3 hit;
-            hit = new Vector3();
+            Vector3 hit = new Vector3();
             if (setGunsightPosition == gunsightPosition.@base)
             {
                 // Base reticle sits 500 units out along the screen center ray, turned to face the
@@ -144,25 +143,21 @@ public class Object_Gunsight : MonoBehaviour
                     {
                         // Offset grows with the gun's spread, e.g. offset 0.2 at accuracy 3 sits
                         // 0.6 from center.
-                        float x = offsetDirection.x * gunAccuracy;
-                        Vector3 local_3 = transform.localPosition;
-                        local_3.x = x;
-                        transform.localPosition = local_3;
-                        float y = offsetDirection.y * gunAccuracy;
-                        Vector3 local_7 = transform.localPosition;
-                        local_7.y = y;
-                        transform.localPosition = local_7;
+                        Vector3 localPos = transform.localPosition;
+                        localPos.x = offsetDirection.x * gunAccuracy;
+                        transform.localPosition = localPos;
+                        localPos = transform.localPosition;
+                        localPos.y = offsetDirection.y * gunAccuracy;
+                        transform.localPosition = localPos;
                     }
                     else
                     {
-                        float x2 = offsetDirection.x;
-                        Vector3 local_5 = transform.localPosition;
-                        local_5.x = x2;
-                        transform.localPosition = local_5;
-                        float y2 = offsetDirection.y;
-                        Vector3 local_6 = transform.localPosition;
-                        local_6.y = y2;
-                        transform.localPosition = local_6;
+                        Vector3 localPos = transform.localPosition;
+                        localPos.x = offsetDirection.x;
+                        transform.localPosition = localPos;
+                        localPos = transform.localPosition;
+                        localPos.y = offsetDirection.y;
+                        transform.localPosition = localPos;
                     }
                     
                 }
@@ -177,12 +172,10 @@ public class Object_Gunsight : MonoBehaviour
                         hit = new Ray(gunComponent.barrelObject.transform.position, gunComponent.barrelObject.transform.forward).GetPoint(30);
                         if (useAdvancedSighting)
                         {
-                            Quaternion tempRot = new Quaternion();
                             transform.position = gunComponent.barrelObject.transform.position;
                             transform.rotation = gunComponent.barrelObject.transform.rotation;
                             transform.LookAt(hit);
                             transform.Translate(Vector3.forward * 10);
-                            tempRot = transform.rotation;
                             transform.position = sightTarget.GetPoint(30);
                             transform.Translate(Vector3.forward * accuracyClock);
                             transform.LookAt(camobj.transform.position, Vector3.up);
@@ -196,25 +189,21 @@ public class Object_Gunsight : MonoBehaviour
                         
                         if (useAdvancedSighting)
                         {
-                            float x3 = offsetDirection.x * gunAccuracy;
-                            Vector3 local_9 = transform.localPosition;
-                            local_9.x = x3;
-                            transform.localPosition = local_9;
-                            float y3 = offsetDirection.y * gunAccuracy;
-                            Vector3 local_11 = transform.localPosition;
-                            local_11.y = y3;
-                            transform.localPosition = local_11;
+                            Vector3 localPos = transform.localPosition;
+                            localPos.x = offsetDirection.x * gunAccuracy;
+                            transform.localPosition = localPos;
+                            localPos = transform.localPosition;
+                            localPos.y = offsetDirection.y * gunAccuracy;
+                            transform.localPosition = localPos;
                         }
                         else
                         {
-                            float x4 = offsetDirection.x;
-                            Vector3 local = transform.localPosition;
-                            local.x = x4;
-                            transform.localPosition = local;
-                            float y4 = offsetDirection.y;
-                            Vector3 local_2 = transform.localPosition;
-                            local_2.y = y4;
-                            transform.localPosition = local_2;
+                            Vector3 localPos = transform.localPosition;
+                            localPos.x = offsetDirection.x;
+                            transform.localPosition = localPos;
+                            localPos = transform.localPosition;
+                            localPos.y = offsetDirection.y;
+                            transform.localPosition = localPos;
                         }
                         
                     }
