@@ -48,7 +48,7 @@ public class Action_Type_Shrapnel : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.explosionModule = GameObject.Find("EXPLOSION_Module");
         this.explosionControl = ((Explosion_Controller)(this.explosionModule.GetComponent(typeof(Explosion_Controller))));
         this.explParentObject = GameObject.Find("_ExplMiscEffects");
@@ -94,7 +94,6 @@ public class Action_Type_Shrapnel : MonoBehaviour
         }
 
         bool looksHit = false;
-        float maxDistance = 1 / this.shrapnelAmount;
         if (this.detonate && !this.hasDetonated)
         {
             this.hasDetonated = true;
@@ -121,7 +120,7 @@ public class Action_Type_Shrapnel : MonoBehaviour
                 if (Physics.Raycast(getRay, out newHit, this.shrapnelRange))
                 {
                     looksHit = true;
-                    if (newHit.transform.gameObject == this.gameObject.gameObject)
+                    if (newHit.transform.gameObject == this.gameObject)
                     {
                         looksHit = false;
                     }
@@ -190,14 +189,13 @@ public class Action_Type_Shrapnel : MonoBehaviour
 
     public virtual void CalcHitEffect(Vector3 hitPos)
     {
-        float fVal = 1f;
         if ((this.shrapnelEffect != null))
         {
             // The effect is nudged 0.1 along z before it is requested from the controller by the
             // transform's name.
             hitPos.z = (hitPos.z + 0.1f);
             this.StartCoroutine_Auto(this.explosionControl.AddEffect(this.shrapnelEffect.transform.name, hitPos, new Vector3(0, 0, 0), 1, 
-                        (int)fVal, 1, 0f, new Color(1f, 1f, 1f, 1), 0f, 0f, 0f));
+                        1, 1, 0f, new Color(1f, 1f, 1f, 1), 0f, 0f, 0f));
         }
     }
 }

@@ -40,7 +40,7 @@ public class Action_Type_SmokeTrails : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.explosionModule = GameObject.Find("EXPLOSION_Module");
         this.explosionControl = ((Explosion_Controller)(this.explosionModule.GetComponent(typeof(Explosion_Controller))));
         this.effparentobj = GameObject.Find("_ExplMiscEffects");
@@ -115,14 +115,14 @@ public class Action_Type_SmokeTrails : MonoBehaviour
                     rotVal = newEff.eulerAngles;
                     rotVal.z = rX;
                     newEff.eulerAngles = rotVal;
-                    ((Object_SmokeTrail)(newEff.gameObject.gameObject.GetComponent(typeof(Object_SmokeTrail)))).fadeTime = this.trailLife;
-                    ((Object_SmokeTrail)(newEff.gameObject.gameObject.GetComponent(typeof(Object_SmokeTrail)))).stopTime = this.burnTime;
+                    ((Object_SmokeTrail)(newEff.gameObject.GetComponent(typeof(Object_SmokeTrail)))).fadeTime = this.trailLife;
+                    ((Object_SmokeTrail)(newEff.gameObject.GetComponent(typeof(Object_SmokeTrail)))).stopTime = this.burnTime;
                     // One draw sets both the trail's stored startForce and the impulse pushed
                     // along its new up axis.
                     this.setInitEnergy = UnityEngine.Random.Range(this.initialEnergy.x, this.initialEnergy.y);
-                    ((Object_SmokeTrail)(newEff.gameObject.gameObject.GetComponent(typeof(Object_SmokeTrail)))).startForce = this.setInitEnergy;
+                    ((Object_SmokeTrail)(newEff.gameObject.GetComponent(typeof(Object_SmokeTrail)))).startForce = this.setInitEnergy;
                     Color clrUse = Color.Lerp(this.colorBlend1, this.colorBlend2, UnityEngine.Random.Range(0f, 1f));
-                    ((Object_SmokeTrail)(newEff.gameObject.gameObject.GetComponent(typeof(Object_SmokeTrail)))).useColor = clrUse;
+                    ((Object_SmokeTrail)(newEff.gameObject.GetComponent(typeof(Object_SmokeTrail)))).useColor = clrUse;
                     newEff.rigidbody.AddForce((newEff.up * this.setInitEnergy));
                     // Destroyed one second after trailLife, so the fade can end before removal.
                     UnityEngine.Object.Destroy(newEff.gameObject, (this.trailLife + 1));

@@ -45,7 +45,7 @@ public class Action_Type_SpawnObject : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.explosionModule = GameObject.Find("EXPLOSION_Module");
         this.explosionControl = ((Explosion_Controller)(this.explosionModule.GetComponent(typeof(Explosion_Controller))));
         this.effparentobj = GameObject.Find("_ExplMiscEffects");
@@ -95,7 +95,7 @@ public class Action_Type_SpawnObject : MonoBehaviour
                 this.hasDetonated = true;
                 Vector3 faceDir = this.transform.up;
                 Vector3 setPos = this.transform.position;
-                if (((System.Array)(this.spawnObject)).Length > 0)
+                if (this.spawnObject.Length > 0)
                 {
                     // Integer Random.Range excludes its maximum, so with 2 and 6 this gives 2 to 5
                     // spawns.
@@ -117,7 +117,7 @@ public class Action_Type_SpawnObject : MonoBehaviour
                         setPos.z = (setPos.z + UnityEngine.Random.Range(-this.randomSpawnRadius, this.randomSpawnRadius));
                         // Subtracting 0.01 before the floor keeps the index under the array
                         // length: with 3 prefabs the roll is in [0, 2.99], giving 0 to 2.
-                        int rVal = ((int)(Mathf.Floor(UnityEngine.Random.Range(0, (((System.Array)(this.spawnObject)).Length - 0.01f)))));
+                        int rVal = ((int)(Mathf.Floor(UnityEngine.Random.Range(0, (this.spawnObject.Length - 0.01f)))));
                         if (this.spawnType == objectSpawnType.newObject)
                         {
                             Transform newEff = ((Transform)(UnityEngine.Object.Instantiate(this.spawnObject[rVal], setPos, Quaternion.identity)));

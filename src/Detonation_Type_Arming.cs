@@ -23,7 +23,7 @@ public class Detonation_Type_Arming : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.oldPosition = this.transform.position;
     }
 

@@ -34,7 +34,7 @@ public class Detonation_Type_Heat : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
     }
 
     public virtual void Update()

@@ -41,7 +41,7 @@ public class Detonation_Type_Projectile : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.explosionModule = GameObject.Find("EXPLOSION_Module");
         this.explosionControl = ((Explosion_Controller)(this.explosionModule.GetComponent(typeof(Explosion_Controller))));
         this.audioListenerObject = ((UnityEngine.Camera.main).gameObject);

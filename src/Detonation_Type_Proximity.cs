@@ -31,7 +31,7 @@ public class Detonation_Type_Proximity : MonoBehaviour
 
     public virtual void Start()
     {
-        this.explosionObject = ((Explosion_Object)(this.gameObject.gameObject.GetComponent(typeof(Explosion_Object))));
+        this.explosionObject = ((Explosion_Object)(this.gameObject.GetComponent(typeof(Explosion_Object))));
         this.rayTarget = (new GameObject());
         this.rayTarget.transform.parent = this.transform;
     }
@@ -78,7 +78,7 @@ public class Detonation_Type_Proximity : MonoBehaviour
             if (Physics.Raycast(this.transform.position, causeDir, out newHit))
             {
                 looksHit = true;
-                if (newHit.transform.gameObject == this.gameObject.gameObject)
+                if (newHit.transform.gameObject == this.gameObject)
                 {
                     looksHit = false;
                 }
