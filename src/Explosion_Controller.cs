@@ -77,16 +77,16 @@ public class Explosion_Controller : MonoBehaviour {
 		crtObjects = new Transform[maxCartridges];
 		for (int c=0; c<maxCartridges; c++){
 			 //create instance
-			Transform myObject = (Transform)Instantiate(explosionCartridgeObject, instCoords, transform.rotation);
-			myObject.transform.parent = crtparentobj.transform;
-			crtObjects[c] = myObject;
+			Transform cartridgeObject = (Transform)Instantiate(explosionCartridgeObject, instCoords, transform.rotation);
+			cartridgeObject.transform.parent = crtparentobj.transform;
+			crtObjects[c] = cartridgeObject;
 		}
 		lblObjects = new Transform[maxLabels];
 		for (int lc=0; lc<maxLabels; lc++){
 			 //create instance
-			Transform myObject2 = (Transform)Instantiate(explosionLabelObject, instCoords, transform.rotation);
-			myObject2.transform.parent = lblparentobj.transform;
-			lblObjects[lc] = myObject2;
+			Transform labelObject = (Transform)Instantiate(explosionLabelObject, instCoords, transform.rotation);
+			labelObject.transform.parent = lblparentobj.transform;
+			lblObjects[lc] = labelObject;
 		}
 		sndObjects = new Transform[maxSounds];
 		for (int sc=0; sc<maxSounds; sc++){
@@ -94,9 +94,9 @@ public class Explosion_Controller : MonoBehaviour {
 			soundObject.transform.parent = sndparentobj.transform;
 			sndObjects[sc] = soundObject;
 		}
-		if (((effectsRegistry).Length >= 1)){
-		 effectObjects = new Transform[(effectsRegistry).Length];
-			for (int ec=0; ec<(effectsRegistry).Length; ec++){
+		if (effectsRegistry.Length >= 1){
+		 effectObjects = new Transform[effectsRegistry.Length];
+			for (int ec=0; ec<effectsRegistry.Length; ec++){
 				// Effect prefabs are tipped 270 degrees about x, then turned by this object's own
 				// Euler angles.
 				Quaternion rotator = Quaternion.AngleAxis(270, Vector3.right);
@@ -116,14 +116,13 @@ public class Explosion_Controller : MonoBehaviour {
 		}
 		 objObjects = new Transform[maxObjects];
 		for (int oc=0; oc<maxObjects; oc++){
-			int orI = 0;
 			// Pool slots are split into equal runs per registry prefab, in order; with 20 objects
 			// and 4 prefabs each run is 20/4 = 5, so slots 0-4 use prefab 0 and slots 15-19 use
 			// prefab 3. The division is in floating point before Ceil, so 20 slots over 3 prefabs
 			// give runs of 7 and the index stays inside the registry.
-			orI = (int)Mathf.Floor(oc / Mathf.Ceil((float)maxObjects / (objectsRegistry).Length));
-			Transform objectObject = (Transform)Instantiate(objectsRegistry[orI], instCoords, transform.rotation);
-			objectObject.name = objectsRegistry[orI].name;
+			int prefabIndex = (int)Mathf.Floor(oc / Mathf.Ceil((float)maxObjects / objectsRegistry.Length));
+			Transform objectObject = (Transform)Instantiate(objectsRegistry[prefabIndex], instCoords, transform.rotation);
+			objectObject.name = objectsRegistry[prefabIndex].name;
 			objectObject.transform.parent = miscparentobj.transform;
 			objObjects[oc] = objectObject;
 		}
@@ -152,14 +151,12 @@ public class Explosion_Controller : MonoBehaviour {
 		}
 	}
 	public virtual void SetParticleWind (){
-		int orI = -1;
-		if (((effectsRegistry).Length >= 1)){
-			for (int c=0; c<(effectsRegistry).Length; c++){
-				orI = c;
+		if (effectsRegistry.Length >= 1){
+			for (int c=0; c<effectsRegistry.Length; c++){
 				ParticleSystem.Particle[] particles;
-				int particleCount = effectObjects[orI].particleSystem.particleCount;
+				int particleCount = effectObjects[c].particleSystem.particleCount;
 				particles = new ParticleSystem.Particle[particleCount];
-				effectObjects[orI].particleSystem.GetParticles(particles);
+				effectObjects[c].particleSystem.GetParticles(particles);
 				for (int p=0; p<particleCount; p++) {
 					// Elapsed age: lifetime counts down from startLifetime, so only particles
 					// younger than one second are pushed by the wind.
@@ -172,7 +169,7 @@ public class Explosion_Controller : MonoBehaviour {
 					particles[p].velocity = partVelocity;
 					}
 				}
-				effectObjects[orI].particleSystem.SetParticles(particles, particleCount);
+				effectObjects[c].particleSystem.SetParticles(particles, particleCount);
 			}
 		}
 	}
@@ -180,25 +177,25 @@ public class Explosion_Controller : MonoBehaviour {
 		if(addTime > 0){
 			yield return new WaitForSeconds(addTime);
 		}
-		int orI = -1;
-		if (((effectsRegistry).Length >= 1)){
-			for (int c=0; c<(effectsRegistry).Length; c++){
+		int effectIndex = -1;
+		if (effectsRegistry.Length >= 1){
+			for (int c=0; c<effectsRegistry.Length; c++){
 				// The last registry entry with a matching name wins; with no match nothing is
 				// emitted.
-				if (((effectsRegistry[c]).transform).name == effectName){
-					orI = c;
+				if (effectsRegistry[c].name == effectName){
+					effectIndex = c;
 				}
 			}
 		}
-		if(orI >= 0){
+		if(effectIndex >= 0){
 			ParticleSystem.Particle[] particles;
 
 			//Increase the number of particles in the system
-			effectObjects[orI].particleSystem.Emit(addRate);
+			effectObjects[effectIndex].particleSystem.Emit(addRate);
 
-			int particleCount = effectObjects[orI].particleSystem.particleCount;
+			int particleCount = effectObjects[effectIndex].particleSystem.particleCount;
 			particles = new ParticleSystem.Particle[particleCount];
-			effectObjects[orI].particleSystem.GetParticles(particles);
+			effectObjects[effectIndex].particleSystem.GetParticles(particles);
 
 			// For all newly added particles, set position and velocity
 			int newPart = Mathf.Max(particleCount - addRate, 0);
@@ -219,7 +216,7 @@ public class Explosion_Controller : MonoBehaviour {
 				particles[newPart].color = addTint;
 				newPart = newPart + 1;
 			}
-			effectObjects[orI].particleSystem.SetParticles(particles, particleCount);
+			effectObjects[effectIndex].particleSystem.SetParticles(particles, particleCount);
 		}
 	}
 	public virtual IEnumerator AddSound (bool calcDelay, float shakeAmt, Vector3  soundPos, Vector3  sndVelocity, AudioClip  sndFile, float maxSoundRange){
@@ -236,7 +233,7 @@ public class Explosion_Controller : MonoBehaviour {
 		sndPitch = 1.0f;
 		sndVol = 1.0f;
 		if(sndFile == null){
-			soundFile = defaultExplosionSound[Random.Range(0, (defaultExplosionSound).Length)];
+			soundFile = defaultExplosionSound[Random.Range(0, defaultExplosionSound.Length)];
 		}else{
 			soundFile = sndFile;
 		}
@@ -259,10 +256,7 @@ public class Explosion_Controller : MonoBehaviour {
 			// frame.
 			distToEar = distToListener / (speedOfSound * 2.4f);
 			fadeRange = 1.0f;
-			sndVol = fadeRange - (distToEar / maxSoundRange);
-			sndPitch = fadeRange - (distToEar / maxSoundRange);
-			// These replace the two values just above, so volume and pitch fall linearly with raw
-			// distance; at 50 of a 100 range both are 0.5.
+			// Volume and pitch fall linearly with raw distance; at 50 of a 100 range both are 0.5.
 			sndVol = fadeRange - (distToListener / maxSoundRange);
 			sndPitch = fadeRange - (distToListener / maxSoundRange);
 			if (sndPitch < 0.55f){
@@ -353,9 +347,9 @@ public class Explosion_Controller : MonoBehaviour {
 	public virtual Transform AddObject (string objName, Vector3  objPos, Vector3  objRot){
 		bool exists = false;
 		int objIndex = -1;
-		if (((objectsRegistry).Length >= 1)){
-			for (int c=0; c<(objectsRegistry).Length; c++){
-				if (((objectsRegistry[c]).transform).name == objName){
+		if (objectsRegistry.Length >= 1){
+			for (int c=0; c<objectsRegistry.Length; c++){
+				if (objectsRegistry[c].name == objName){
 					objIndex = c;
 					exists = true;
 				}
