@@ -59,7 +59,7 @@ public class Object_SmokeTrail : MonoBehaviour
 					GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
 					GetComponent<Rigidbody>().AddRelativeForce(Vector3.up * (startForce * forceFactor));
 					// Downward pull grows with the square of age, scaled by 600.
-					GetComponent<Rigidbody>().AddForce(Physics.gravity * smokeTime * ((float)(600f * smokeTime)));
+					GetComponent<Rigidbody>().AddForce(Physics.gravity * smokeTime * (600f * smokeTime));
 				}
 			}
 		}

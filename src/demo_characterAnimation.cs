@@ -34,7 +34,7 @@ public class demo_characterAnimation : MonoBehaviour
         cameraObject = Camera.main.gameObject;
         // Start needs Camera.main to carry a DemoPlayerController; this throws otherwise.
         cameraControl = (DemoPlayerController)cameraObject.GetComponent(typeof(DemoPlayerController));
-        gunControl = (Object_Gun)cameraControl.currentGunObject;
+        gunControl = cameraControl.currentGunObject;
         useClip = "intro_idle";
         defaultClip = "restRifle";
         SetBoneTransforms();
